@@ -1,0 +1,294 @@
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Runtime.InteropServices;
+using Aisino.FTaxBase;
+using core.Common;
+using core.Service.Common;
+
+namespace core.Frm
+{
+    public partial class FormMain : System.Windows.Forms.Form
+    {
+        HttpListener ltn;
+        private static log4net.ILog log;
+        private const int KPING_STATUS = 2;
+        private const int STOP_UPLOAD_STATUS = 2;
+        private System.Windows.Forms.TextBox txtIp;
+        private System.Windows.Forms.TextBox txtPort;
+        private System.Windows.Forms.Label labIp;
+        private System.Windows.Forms.Label labPort;
+        private System.Windows.Forms.Button btnStart;
+        private System.Windows.Forms.Button btnStop;
+        /// <summary>
+        /// Required designer variable.
+        /// </summary>
+        private System.ComponentModel.IContainer components = null;
+        private System.Windows.Forms.StatusStrip statusStripMain;
+        private System.Windows.Forms.ToolStripStatusLabel tsslMain;
+        private System.Windows.Forms.GroupBox groupBox1;
+        private System.Windows.Forms.RichTextBox txtLog;
+        private System.Windows.Forms.MenuStrip menuStrip1;
+        private System.Windows.Forms.ToolStripMenuItem systemSetToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem certPwdSetToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem importKeyToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem CommonFuncToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem StartFpUploadToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem UploadHzToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem YcqkToolStripMenuItem;
+        private ToolStripStatusLabel tsslScfpxx;
+        private ToolStripStatusLabel toolStripStatusLabel1;
+        private ToolStripMenuItem restFpUploadToolStripMenuItem;
+        private ToolStripSeparator toolStripMenuItem1;
+        private ToolStripMenuItem zdscFlagToolStripMenuItem;
+        public string cNsrsbh { get; set; }
+        public string cKpNo { get; set; }
+        public string cJspbh { get; set; }
+        public string AutoZcFlag { get; set; }
+        public string tPath { get; set; }
+        public string targetFile { get; set; }
+        public string hdFlag { get; set; }
+        public bool UploadFlag = false;
+        private Aisino.FTaxBase.TaxCard card = null;
+
+        /// <summary>
+        /// Cdecl imports: the caller allocates and passes the byte buffers, so their size and
+        /// encoding are the caller's responsibility.
+        /// </summary>
+        [DllImport("ReadAreaCode.dll", EntryPoint = "GetRealTaxCode", CallingConvention = CallingConvention.Cdecl)]
+        private static extern int GetRealTaxCode(byte[] taxcode, byte[] path);
+        [DllImport("ReadAreaCode.dll", EntryPoint = "GetKpNo", CallingConvention = CallingConvention.Cdecl)]
+        private static extern int GetKpNo(byte[] machineno, byte[] path);
+        [DllImport("ReadAreaCode.dll", EntryPoint = "GetAreaCode", CallingConvention = CallingConvention.Cdecl)]
+        private static extern int GetAreaCode(byte[] areacode, byte[] path);
+
+        /// <summary>
+        /// Writes the control directly without Invoke, so it must only be called on the UI thread.
+        /// </summary>
+        void SetInfoStatus(string context) {
+            tsslMain.Text = context;
+        }
+
+        string ip = "127.0.0.1";
+        public int port = 12345;
+        public string pwd = "";
+        /// <summary>
+        /// Static, so uploads are serialised across every FormMain instance, not just this one.
+        /// </summary>
+        private static readonly object uplo = new object();
+        /// <summary>
+        /// The plugin folder sits under the executable's directory, e.g. C:\App plus \plugin.
+        /// </summary>
+        public string PykStartupPath = Application.StartupPath + "\\plugin";
+        Thread t;
+        Thread thread_0;
+        Thread checkThread;
+        Thread btnThread;
+        private Aisino.Framework.MainForm.UpDown.ServerUP serverUp;
+        private string logPath;
+        private string VERSION;
+        private string UPLOAD_FPXX_FILE;
+        private string CERT_FILE;
+        private string DBG_FLG_FILE;
+        private string UPLOAD_FLG_FILE;
+        private Splash.IO.PORTS.USB ezUSB;
+        private static FormMain me;
+
+private object[] upload(string fplx, string fpdm, int fphm) {
+    // Only one upload runs at a time; EnableButton(1) also runs inside the lock, so the button
+    // state is updated before the next waiting upload starts.
+    lock (uplo) {
+        object[] flag = new object[3];
+        flag = TaskApi.UploadInv(fplx, fpdm, fphm);
+        this.EnableButton(1);
+        return flag;
+    }
+}
+
+//发送和接收方法
+private string SendField_wc(string URL, string postData) {
+    // Every exception, including timeouts and HTTP errors, is turned into the sentinel err, which
+    // callers compare against instead of catching.
+    try {
+        EugWebClient webclient = new EugWebClient();
+        webclient.Timeout = 600000;
+        // The service expects a form post, so the body is UTF-8 key=value text rather than raw
+        // XML.
+        webclient.Headers.Set("Content-Type", "application/x-www-form-urlencoded");
+        byte[] postData1 = Encoding.GetEncoding("utf-8").GetBytes(postData.ToString());
+        webclient.Headers.Add("ContentLength", postData1.Length.ToString());
+
+        byte[] bSuccess;
+        bSuccess = webclient.UploadData(URL, "POST", postData1);
+        string strSuccess = Encoding.GetEncoding("utf-8").GetString(bSuccess);
+        return strSuccess;
+    } catch (Exception) {
+        return "err";
+    }
+}
+
+private string post(string xml) {
+    // The XML is Base64-encoded first and then URL-escaped, because Base64 output can contain +
+    // and / which would be corrupted in a form field.
+    String post = "args=" + Uri.EscapeDataString(Base64.EncodeBase64(xml));
+
+    string rep = SendField_wc("http://127.0.0.1:" + port.ToString(), post);
+    try {
+        // If decoding fails, the error is logged and the raw reply is returned unchanged, so
+        // callers may receive undecoded text.
+        rep = Base64.DecodeBase64(rep);
+    } catch (Exception ex) {
+        log.Error(ex);
+    }
+
+    return rep;
+}
+
+/// <summary>
+/// Returns 0 whenever any reply other than err arrives, whatever its content, and -1 otherwise; it
+/// only proves that the service is reachable.
+/// </summary>
+private int checkPost() {
+    try {
+        string xml = "<?xml version=\"1.0\" encoding=\"utf-8\"?><business comment=\"获取盘类型\" id=\"Hqplx\"><body yylxdm=\"1\"><input></input></body></business>";
+        String rep = this.post(xml);
+        if ("err".Equals(rep)) {
+            return -1;
+        }
+
+        return 0;
+    } catch (Exception) {
+        return -1;
+    }
+}
+
+private void btnStart_Click(object sender, EventArgs e) {
+    StartService();
+}
+
+public void btnClose() {
+    // Order matters: local shutdown first, then the logout and exit hooks, and only then the
+    // external processes are killed.
+    close();
+    ToolbarMenu.PreLogout();
+    ToolbarMenu.AppExit();
+    this.Invalidate();
+    FormMain.KillProcess("ares");
+}
+
+/// <summary>
+/// The match is exact and case-sensitive and has no .exe suffix; every matching process is killed,
+/// not just the first.
+/// </summary>
+private static void KillProcess(string processName) {
+    System.Diagnostics.Process[] myproc = System.Diagnostics.Process.GetProcesses();
+    foreach (System.Diagnostics.Process item in myproc) {
+        if (item.ProcessName == processName)
+            item.Kill();
+    }
+}
+
+public void UpdateLogMessage(string message) {
+    this.UpdateLogMessage(message, System.Drawing.Color.White);
+}
+
+//提示信息
+public void LogMessage(string message) {
+    // Invoke blocks the calling thread until the UI thread has appended the message.
+    this.Invoke(new UpdateLogMessageDelegate(UpdateTxtLog), new object[] { message, System.Drawing.Color.White });
+}
+
+public void UpdateTsslScfpxx(string message) {
+    this.Invoke(new UpdateTsslScfpxxDelegate(UpdateStatusTsslScfpxx), new object[] { message });
+}
+
+private void certPwdSetToolStripMenuItem_Click(object sender, EventArgs e) {
+    string txt = "";
+    txt = this.InputBox("盘密码修改", "请输入新的盘密码", txt);
+    // Strips only one trailing newline; the new password must then be exactly 6 characters.
+    if (txt.EndsWith("\n")) {
+        txt = txt.Substring(0, txt.Length - 1);
+    }
+
+    if (txt.Length != 6) {
+        // An empty entry is treated as a cancel and returns without any message.
+        if (txt != "")
+            MessageBox.Show("盘密码是6位，请核对后重新输入！");
+        return;
+    }
+
+    byte[] pwd = DESEncrypt.m_STKey;
+    TaxCard tc = new TaxCard();
+    // The card's password is changed first; the stored default password is updated only when this
+    // returns 0, so the config never holds a password the card rejected.
+    int ret = tc.ModifySKPassword(pwd, System.Text.Encoding.Default.GetBytes(txt));
+    if (ret == 0) {
+        try {
+            App App_Temp = (App)App.GetInstance();
+            AppConfig.StringPara pam = (AppConfig.StringPara)App_Temp.MainConfig.Item("__AISINO_DEFAULTBILLPASSWORD");
+            pam.Value = txt;
+            pam.SaveValue();
+            MessageBox.Show("修改成功");
+        } catch (Exception ex) {
+            // The card change has already succeeded here, so a save failure leaves the card and
+            // the config out of step and is only logged.
+            log.Error("更新盘密码失败:" + tc.GetLastError() + ex.Message);
+        }
+    } else {
+
+        MessageBox.Show(tc.GetLastError());
+    }
+}
+
+private void StartFpUploadToolStripMenuItem_Click(object sender, EventArgs e) {
+
+}
+
+private void UploadHzToolStripMenuItem_Click(object sender, EventArgs e) {
+    runYccb();
+}
+
+private void YcqkToolStripMenuItem_Click(object sender, EventArgs e) {
+    runYcqk();
+}
+
+private void dd() {
+    try {
+        this.loop(ltn);
+    } catch (Exception) {
+        // Any exception from the loop stops the listener for good; nothing restarts it.
+        ltn.Stop();
+    }
+}
+
+private void de() {
+    try {
+        int k = 0;
+        // Retries once a second: after the 11th failed check k reaches 11, which exceeds 10, so
+        // the process exits after roughly 11 attempts plus the time each request takes.
+        while (this.checkPost() != 0) {
+            Thread.Sleep(1000);
+            k++;
+            if (k > 10) {
+                log.Error("自检测超时，自动退出");
+                Environment.Exit(0);
+            }
+        }
+        // Reached only after the service has answered, so the main form leaves the taskbar once
+        // the service is confirmed to be up.
+        App.mainF.ShowInTaskbar = false;
+    } catch (Exception) {
+    }
+}
+
+private delegate void UpdateLogMessageDelegate(string message, Color color);
+private delegate void UpdateStopBtnStatusDelegate(bool flg);
+//修改上传状态栏信息
+private delegate void UpdateTsslScfpxxDelegate(string message);
+}
+}
