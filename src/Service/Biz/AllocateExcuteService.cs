@@ -5,7 +5,6 @@
 using System;
 using log4net;
 using core.Util;
-using core.XML.TaxVoucher.ElementTaxVoucher;
 
 namespace core.Service.Biz
 {

@@ -5,11 +5,7 @@
 using System;
 using log4net;
 using core.Util;
-using core.XML.Invoice.FuwuFapiao.FPZF;
-using core.XML.Invoice;
 using Aisino.Framework.Plugin.Core;
-using core.XML.Invoice.AISINO.Request;
-using Aisino.Fwkp.Invoice;
 
 namespace core.Service.Biz
 {

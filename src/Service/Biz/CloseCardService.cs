@@ -4,7 +4,6 @@
 using log4net;
 using core.Util;
 using Aisino.Framework.Plugin.Core;
-using core.SDJK;
 
 namespace core.Service.Biz
 {

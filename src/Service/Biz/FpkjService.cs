@@ -18,7 +18,6 @@ using core.Common;
 using fensatia.Fwkp.Fpcy;
 using Newtonsoft.Json;
 using static core.Common.ProductTypeEnum;
-using core.Model.Dorneno.FWQ;
 
 namespace core.Service.Biz
 {

@@ -5,7 +5,6 @@
 using System;
 using log4net;
 using core.Util;
-using core.SDJK;
 using Aisino.Framework.Plugin.Core;
 
 namespace core.Service.Biz

@@ -4,7 +4,6 @@
 using System;
 using log4net;
 using core.Util;
-using core.SDJK;
 
 namespace core.Service.Biz
 {

@@ -6,8 +6,6 @@ using System;
 using log4net;
 using core.Util;
 using Aisino.Fwkp.Tax.XMLInvioce;
-using core.XML.Invoice.AISINO;
-using core.XML.Invoice.AISINO.Entities;
 using Aisino.Framework.Plugin.Core;
 
 namespace core.Service.Biz

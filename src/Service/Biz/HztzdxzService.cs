@@ -3,16 +3,13 @@
  * executable's startup folder, while the log4net logger is static and shared by all instances.
  */
 using core.Common;
-using core.Model;
 using core.Service.Common;
 using System.Windows.Forms;
-using core.Service.Biz.HTTP;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Aisino.FTaxBase;
 using log4net;
-using static core.Common.Global;
 using System.Security.Cryptography;
 using System.Resources;
 using System.Security.Cryptography.X509Certificates;

@@ -8,9 +8,7 @@ using Newtonsoft.Json.Linq;
 using Aisino.Fwkp.Bsgl.Util;
 using System.Windows.Forms;
 using core.Common;
-using core.Model;
 using core.Service.Common;
-using core.Global;
 using log4net;
 
 namespace core.Service.Biz

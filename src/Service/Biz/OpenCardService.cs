@@ -4,10 +4,8 @@
  * RegChecked flag are static, so all instances share them.
  */
 using core.Common;
-using core.Common.Print;
 using core.Frm;
 using core.Service.Common;
-using core.Utils;
 using fensatia.Fwkp.Fptk;
 using log4net;
 using Newtonsoft.Json.Linq;

@@ -3,7 +3,6 @@
  */
 using log4net;
 using core.Util;
-using core.XML.TaxVoucher.ElementTaxVoucher;
 
 namespace core.Service.Biz
 {

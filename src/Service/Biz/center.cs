@@ -20,16 +20,10 @@ using System.Data.OleDb;
 using Aisino.Framework.Plugin.Core;
 using Aisino.Fwkp.Print;
 using Aisino.FTaxBase;
-using Aisino.Fwkp.CommonLibrary.TextHelper;
 using Aisino.Framework.Dao;
 using Aisino.Fwkp.BusinessObject;
 using log4net;
 using core.Util;
-using core.Util.Crypto;
-using SubStrateTransform;
-using core.Service.Invoice;
-using core.Client;
-using core.Model;
 
 
 namespace core.Service.Biz

@@ -1,0 +1,1 @@
+namespace Aisino.FTaxBase { public class TaxCard { } }
