@@ -7,6 +7,10 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Runtime.InteropServices;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml;
 using Aisino.FTaxBase;
 using core.Common;
 using core.Service.Common;
@@ -246,7 +250,16 @@ private void certPwdSetToolStripMenuItem_Click(object sender, EventArgs e) {
 }
 
 private void StartFpUploadToolStripMenuItem_Click(object sender, EventArgs e) {
-
+    List<KeyValuePair<string, string>> list;
+    lock (FpUploadBean.fpDict) list = FpUploadBean.fpDict.ToList();
+    for (int i = 0; i < list.Count; i++) {
+        string[] fp = list[i].Key.Split('_');
+        object[] flag = upload(list[i].Value, fp[0], int.Parse(fp[1]));
+        if (flag != null && (bool)flag[0])
+            lock (FpUploadBean.fpDict) FpUploadBean.fpDict.Remove(list[i].Key);
+        UpdateLogMessage(flag == null ? "发票上传失败：" + fp[0] + " " + fp[1] : flag[1].ToString());
+        UpdateTsslScfpxx("发票上传 " + (i + 1) + "/" + list.Count);
+    }
 }
 
 private void UploadHzToolStripMenuItem_Click(object sender, EventArgs e) {
@@ -284,6 +297,135 @@ private void de() {
         App.mainF.ShowInTaskbar = false;
     } catch (Exception) {
     }
+}
+
+public void StartService() {
+    try {
+        ip = txtIp.Text.Trim();
+        port = int.Parse(txtPort.Text.Trim());
+        ltn = new HttpListener();
+        ltn.Prefixes.Add("http://" + ip + ":" + port + "/");
+        ltn.Start();
+    } catch (Exception ex) {
+        UpdateLogMessage("服务启动失败：" + ex.Message, Color.Red);
+        return;
+    }
+    t = new Thread(dd) { IsBackground = true };
+    t.Start();
+    checkThread = new Thread(de) { IsBackground = true };
+    checkThread.Start();
+    UpdateLogMessage("服务已启动：http://" + ip + ":" + port + "/");
+    EnableButton(1);
+}
+
+public void close() {
+    if (ltn != null && ltn.IsListening) {
+        ltn.Stop();
+        if (t != null) t.Join(2000);
+        UpdateLogMessage("服务已停止");
+    }
+    EnableButton(0);
+}
+
+private void btnStop_Click(object sender, EventArgs e) {
+    close();
+}
+
+/// <summary>
+/// Serves each request of the listener in turn: args= carries the URL-escaped Base64 of a
+/// business XML, handed to core.Service.Biz.{id}Service; the reply is the Base64 of its answer.
+/// </summary>
+private void loop(HttpListener l) {
+    while (l.IsListening) {
+        HttpListenerContext ctx = l.GetContext();
+        string id = "", reply;
+        try {
+            string body = new StreamReader(ctx.Request.InputStream, Encoding.UTF8).ReadToEnd();
+            string arg = body.Split('&').FirstOrDefault(p => p.StartsWith("args=")) ?? "";
+            string xml = Base64.DecodeBase64(Uri.UnescapeDataString(arg.Substring(Math.Min(5, arg.Length))));
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(xml);
+            id = doc.DocumentElement.GetAttribute("id");
+            Type type = typeof(core.Service.Service).Assembly.GetType("core.Service.Biz." + id + "Service", false, true);
+            if (type == null || !type.IsSubclassOf(typeof(core.Service.Service)))
+                throw new Exception("未知的业务：" + id);
+            core.Service.Service service = (core.Service.Service)Activator.CreateInstance(type);
+            service.onCreate();
+            reply = service.doService(xml);
+            UpdateLogMessage("请求 " + id + "：" + (reply == null ? "无应答" : "已应答"));
+        } catch (Exception ex) {
+            reply = core.Service.Service.GetReturnXml("请求错误", id, "-1", ex.Message, "");
+            UpdateLogMessage("请求 " + id + " 出错：" + ex.Message, Color.Red);
+        }
+        try {
+            byte[] data = Encoding.UTF8.GetBytes(reply == null ? "" : Base64.EncodeBase64(reply));
+            ctx.Response.ContentLength64 = data.Length;
+            ctx.Response.OutputStream.Write(data, 0, data.Length);
+            ctx.Response.Close();
+        } catch (Exception ex) {
+            log.Error(ex);
+        }
+    }
+}
+
+public void EnableButton(int flag) {
+    if (!IsHandleCreated) return;
+    if (InvokeRequired) {
+        BeginInvoke(new Action<int>(EnableButton), flag);
+        return;
+    }
+    btnStart.Enabled = flag == 0;
+    btnStop.Enabled = flag != 0;
+}
+
+private void UpdateTxtLog(string message, Color color) {
+    txtLog.SelectionStart = txtLog.TextLength;
+    txtLog.SelectionColor = color;
+    txtLog.AppendText(DateTime.Now.ToString("HH:mm:ss ") + message + "\n");
+}
+
+public void UpdateLogMessage(string message, Color color) {
+    log.Info(message);
+    if (!IsHandleCreated) return;
+    if (InvokeRequired)
+        BeginInvoke(new UpdateLogMessageDelegate(UpdateTxtLog), message, color);
+    else
+        UpdateTxtLog(message, color);
+}
+
+private void UpdateStatusTsslScfpxx(string message) {
+    tsslScfpxx.Text = message;
+}
+
+/// <summary>
+/// A modal dialog with a text box, OK and Cancel; Cancel answers "".
+/// </summary>
+private string InputBox(string title, string prompt, string text) {
+    using (Form f = new Form { Text = title, ClientSize = new Size(300, 110), FormBorderStyle = FormBorderStyle.FixedDialog, StartPosition = FormStartPosition.CenterParent, MinimizeBox = false, MaximizeBox = false }) {
+        TextBox box = new TextBox { Text = text, Location = new Point(12, 36), Width = 276 };
+        Button ok = new Button { Text = "确定", DialogResult = DialogResult.OK, Location = new Point(132, 72) };
+        Button cancel = new Button { Text = "取消", DialogResult = DialogResult.Cancel, Location = new Point(213, 72) };
+        f.Controls.AddRange(new Control[] { new Label { Text = prompt, Location = new Point(12, 12), AutoSize = true }, box, ok, cancel });
+        f.AcceptButton = ok;
+        f.CancelButton = cancel;
+        return f.ShowDialog(this) == DialogResult.OK ? box.Text : "";
+    }
+}
+
+private void runYccb() {
+    new Thread(() => {
+        string msg;
+        bool ok = serverUp.Yccb(out msg);
+        UpdateLogMessage("远程抄报：" + msg, ok ? Color.White : Color.Red);
+    }) { IsBackground = true }.Start();
+}
+
+private void runYcqk() {
+    new Thread(() => {
+        string msg;
+        bool ok = serverUp.Ycqk(out msg);
+        UpdateLogMessage("远程清卡：" + msg, ok ? Color.White : Color.Red);
+    }) { IsBackground = true }.Start();
 }
 
 private delegate void UpdateLogMessageDelegate(string message, Color color);

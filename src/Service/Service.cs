@@ -9,7 +9,7 @@ namespace core.Service
             return null;
         }
 
-        protected string GetReturnXml(string name, string id, string code, string msg, string content)
+        protected internal static string GetReturnXml(string name, string id, string code, string msg, string content)
         {
             return "<business comment=\"" + name + "\" id=\"" + id + "\"><body yylxdm=\"1\"><output><returncode>" + code + "</returncode><returnmessage>" + msg + "</returnmessage>" + content + "</output></body></business>";
         }

@@ -1062,7 +1062,7 @@ namespace core.Service.Biz
         /// </summary>
         /// <param name="xml"></param>
         /// <returns></returns>
-        private static string formatXml(XmlDocument xml)
+        internal static string formatXml(XmlDocument xml)
         {
             // Writes the document indented with one tab per level, then strips every CR and LF.
             // The result is one line in which the tabs stay between elements. For example, <a><b

@@ -8,16 +8,14 @@ using core.Service.Biz.FPKJ;
 using core.Service.Common;
 using fensatia.Fwkp.Fptk;
 using log4net;
+using core.Util;
 using System.Windows.Forms;
 using System.Xml;
 using Aisino.FTaxBase;
 using Aisino.Fwkp.BusinessObject;
-using fensatia.Fwkp.Execption;
 using Newtonsoft.Json.Linq;
 using core.Common;
-using fensatia.Fwkp.Fpcy;
 using Newtonsoft.Json;
-using static core.Common.ProductTypeEnum;
 
 namespace core.Service.Biz
 {

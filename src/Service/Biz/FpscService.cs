@@ -4,7 +4,6 @@
  */
 using System;
 using log4net;
-using Aisino.Fwkp.Tax.XMLInvioce;
 using core.Util;
 
 namespace core.Service.Biz

@@ -5,7 +5,6 @@
 using System;
 using log4net;
 using core.Util;
-using Aisino.Fwkp.Tax.XMLInvioce;
 using Aisino.Framework.Plugin.Core;
 
 namespace core.Service.Biz

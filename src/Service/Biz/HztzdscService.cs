@@ -7,6 +7,7 @@ using core.Service.Biz.FPKJ;
 using core.Service.Common;
 using fensatia.Fwkp.Fptk;
 using log4net;
+using core.Util;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -10,6 +10,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Aisino.FTaxBase;
 using log4net;
+using core.Util;
 using System.Security.Cryptography;
 using System.Resources;
 using System.Security.Cryptography.X509Certificates;

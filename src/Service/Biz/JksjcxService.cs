@@ -5,11 +5,11 @@
 using System;
 using fensatia.Fwkp.Bsgl;
 using Newtonsoft.Json.Linq;
-using Aisino.Fwkp.Bsgl.Util;
 using System.Windows.Forms;
 using core.Common;
 using core.Service.Common;
 using log4net;
+using core.Util;
 
 namespace core.Service.Biz
 {

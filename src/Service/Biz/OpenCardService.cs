@@ -8,6 +8,7 @@ using core.Frm;
 using core.Service.Common;
 using fensatia.Fwkp.Fptk;
 using log4net;
+using core.Util;
 using Newtonsoft.Json.Linq;
 using System.Drawing.Printing;
 using System.Windows.Forms;

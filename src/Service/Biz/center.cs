@@ -18,7 +18,6 @@ using System.Xml;
 using System.Windows.Forms;
 using System.Data.OleDb;
 using Aisino.Framework.Plugin.Core;
-using Aisino.Fwkp.Print;
 using Aisino.FTaxBase;
 using Aisino.Framework.Dao;
 using Aisino.Fwkp.BusinessObject;

@@ -8,7 +8,6 @@ using System;
 using System.Collections.Generic;
 using Aisino.Framework.MainForm.UpDown;
 using Aisino.Fwkp.BusinessObject;
-using Aisino.Fwkp.CommonLibrary;
 
 namespace core.Service.Common
 {

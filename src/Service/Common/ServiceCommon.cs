@@ -9,7 +9,12 @@ using Aisino.FTaxBase;
 using Aisino.Framework.Plugin.Core.Util;
 using Aisino.Fwkp.BusinessObject;
 using log4net;
-using Aisino.Fwkp.CommonLibrary;
+using Aisino.Framework.Dao;
+using core.Util;
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Xml;
 
 
 namespace core.Service.Common
@@ -44,6 +49,56 @@ namespace core.Service.Common
         public static string GetProductVersion()
         {
             return ProductName.innerVersion;
+        }
+
+        public static string _NotNull(XmlNode obj)
+        {
+            return obj == null ? "" : obj.InnerText;
+        }
+
+        /// <summary>
+        /// 购方名称加密：GB18030 字节与发票代码号码的 MD5 逐字节异或后转 Base64
+        /// </summary>
+        public static string getJmGfmc(string fpdm, string fphm, string gfmc)
+        {
+            byte[] key = MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(fpdm + fphm));
+            byte[] b = ToolUtil.GetBytes(gfmc);
+            for (int i = 0; i < b.Length; i++)
+            {
+                b[i] ^= key[i % key.Length];
+            }
+            return Convert.ToBase64String(b);
+        }
+
+        /// <summary>
+        /// 本地商品编码表中编码为 flbm 的行
+        /// </summary>
+        public static DataTable GetBmxx(string flbm)
+        {
+            return BaseDAO.QueryDataTable("SELECT * FROM SPBM WHERE BM = @BM", new Dictionary<string, object> { { "@BM", flbm } });
+        }
+
+        public static FPLX ChgFplx(string fplxdm)
+        {
+            switch (fplxdm)
+            {
+                case "004": return FPLX.ZYFP;
+                case "007": return FPLX.PTFP;
+                case "005": return FPLX.JDCFP;
+                case "006": return (FPLX)42;
+                case "009": return FPLX.HYSLDZYFP;
+                case "025": return FPLX.JSFP;
+                case "026": return FPLX.DZFP;
+                default: throw new Exception("发票类型代码有误：" + fplxdm);
+            }
+        }
+
+        /// <summary>
+        /// 密文：卡中以 Base64 存放
+        /// </summary>
+        public static string DeMw(string mw)
+        {
+            return string.IsNullOrEmpty(mw) ? "" : ToolUtil.GetString(Convert.FromBase64String(mw));
         }
     }
 }

@@ -3,6 +3,7 @@
  * passes an XmlNode to ServiceCommon._NotNull and returns its string.
  */
 using log4net;
+using core.Util;
 using System.Windows.Forms;
 using System.Xml;
 using Aisino.Fwkp.BusinessObject;
@@ -10,7 +11,6 @@ using core.Common;
 using Newtonsoft.Json.Linq;
 using core.Service.Common;
 using fensatia.Fwkp.Fptk;
-using fensatia.Fwkp.Fpcy;
 
 namespace core.Service.Biz.FPKJ
 {

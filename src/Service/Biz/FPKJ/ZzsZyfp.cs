@@ -9,6 +9,7 @@ using Aisino.Fwkp.BusinessObject;
 using System.Windows.Forms;
 using System.Xml;
 using log4net;
+using core.Util;
 
 namespace core.Service.Biz.FPKJ
 {

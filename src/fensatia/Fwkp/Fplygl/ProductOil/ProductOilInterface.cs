@@ -11,7 +11,6 @@ using log4net;
 using log4net.Appender;
 using log4net.Layout;
 using log4net.Core;
-using Aisino.Fwkp.Fplygl.Common;
 using Aisino.FTaxBase;
 
 namespace fensatia.Fwkp.Fplygl.ProductOil
