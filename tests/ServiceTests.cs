@@ -1,4 +1,7 @@
 using System;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using System.Threading;
 using System.Xml;
 using core.Service.Common;
@@ -222,6 +225,44 @@ public class ServiceTests
         finally
         {
             Window.CardOpen(true);
+        }
+    }
+
+    static Form WaitForm(Func<Form, bool> match)
+    {
+        for (int i = 0; i < 100; i++)
+        {
+            foreach (Form f in Application.OpenForms)
+                if (match(f)) return f;
+            Thread.Sleep(100);
+        }
+        throw new TimeoutException("no such form");
+    }
+
+    static void ChangePassword(Window w, string text)
+    {
+        w.Form.BeginInvoke((MethodInvoker)(() => typeof(core.Frm.FormMain).GetMethod("certPwdSetToolStripMenuItem_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(w.Form, new object[] { null, EventArgs.Empty })));
+        Form box = WaitForm(f => f.Text == "盘密码修改");
+        w.Form.Invoke((MethodInvoker)(() =>
+        {
+            box.Controls.OfType<TextBox>().First().Text = text;
+            box.Controls.OfType<Button>().First(b => b.DialogResult == DialogResult.OK).PerformClick();
+        }));
+        Form message = WaitForm(f => f != w.Form && f.Text != "盘密码修改");
+        w.Form.Invoke((MethodInvoker)message.Close);
+    }
+
+    [Fact]
+    public void Password_menu_changes_the_card_password_only_with_six_characters()
+    {
+        using (var w = new Window())
+        {
+            var para = (AppConfig.StringPara)((App)App.GetInstance()).MainConfig.Item("__AISINO_DEFAULTBILLPASSWORD");
+            ChangePassword(w, "123");
+            Assert.NotEqual("123", para.Value);
+            ChangePassword(w, "654321");
+            Assert.Equal("654321", para.Value);
+            Assert.Contains("__AISINO_DEFAULTBILLPASSWORD=654321", System.IO.File.ReadAllText(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "AppConfig.ini")));
         }
     }
 }
