@@ -100,9 +100,8 @@ namespace Aisino.Framework.Plugin.Core.Service
             switch (name)
             {
                 case "Aisino.Fwkp.Fpkj.FPChanXunWenBenJieKouShareMethods":
-                    lock (TaxCard.Sync)
-                        return new object[] { TaxCard.Issued.FirstOrDefault(f => Invoice.FPLX2Str(f.fplx) == (string)args[0]
-                            && f.fpdm == (string)args[1] && int.Parse(f.fphm) == (int)args[2]) ?? new Fpxx() };
+                    Fpxx found = TaxCard.FindIssued((string)args[1], (int)args[2]);
+                    return new object[] { found != null && Invoice.FPLX2Str(found.fplx) == (string)args[0] ? found : new Fpxx() };
                 case "Aisino.Fwkp.SaveFPXX":
                     lock (Saved) Saved.AddRange(args.Cast<Fpxx>());
                     return new object[] { args.Length };
@@ -181,7 +180,7 @@ namespace Aisino.Framework.MainForm.UpDown
     {
         private static Fpxx Find(object[] o)
         {
-            lock (TaxCard.Sync) return TaxCard.Issued.FirstOrDefault(f => f.fpdm == (string)o[0] && int.Parse(f.fphm) == int.Parse((string)o[1]));
+            return TaxCard.FindIssued((string)o[0], int.Parse((string)o[1]));
         }
 
         /// <summary>{fpdm, fphm, fplx} → {true, message} once uploaded, {false, reason} if unknown.</summary>

@@ -37,6 +37,11 @@ namespace Aisino.FTaxBase
 
         public string GetLastError() { return lastError; }
 
+        internal static Fpxx FindIssued(string fpdm, int fphm)
+        {
+            lock (Sync) return Issued.FirstOrDefault(f => f.fpdm == fpdm && int.Parse(f.fphm) == fphm);
+        }
+
         internal static string InvCode(FPLX fplx) { return "11001" + DateTime.Now.ToString("yy") + ((int)fplx).ToString("000"); }
 
         /// <summary>The code and number of the next blank invoice of this type.</summary>

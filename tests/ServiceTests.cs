@@ -91,9 +91,14 @@ public class ServiceTests
     [InlineData("<fplxdm>007</fplxdm>", "<fplxdm>999</fplxdm>", "发票类型代码有误")]
     public void Fpkj_rejects_bad_ordinary_invoices(string from, string to, string message)
     {
+        AssertRejected(Ptfp.Replace(from, to), message);
+    }
+
+    static void AssertRejected(string input, string message)
+    {
         using (var w = new Window())
         {
-            XmlDocument kp = Kp(w, Ptfp.Replace(from, to));
+            XmlDocument kp = Kp(w, input);
             Assert.Equal("-1", Window.Text(kp, "//returncode"));
             Assert.Contains(message, Window.Text(kp, "//returnmessage"));
         }
@@ -107,12 +112,7 @@ public class ServiceTests
     [InlineData("<kplx>0</kplx>", "<kplx>1</kplx>", "红字发票原发票代码号码不能为空")]
     public void Fpkj_rejects_bad_used_car_invoices(string from, string to, string message)
     {
-        using (var w = new Window())
-        {
-            XmlDocument kp = Kp(w, Escfp.Replace(from, to));
-            Assert.Equal("-1", Window.Text(kp, "//returncode"));
-            Assert.Contains(message, Window.Text(kp, "//returnmessage"));
-        }
+        AssertRejected(Escfp.Replace(from, to), message);
     }
 
     [Fact]

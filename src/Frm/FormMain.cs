@@ -412,20 +412,25 @@ private string InputBox(string title, string prompt, string text) {
     }
 }
 
-private void runYccb() {
+private delegate bool RemoteCall(out string msg);
+
+/// <summary>
+/// Runs a remote card service off the UI thread and tells its result in the log.
+/// </summary>
+private void runRemote(string name, RemoteCall call) {
     new Thread(() => {
         string msg;
-        bool ok = serverUp.Yccb(out msg);
-        UpdateLogMessage("远程抄报：" + msg, ok ? Color.White : Color.Red);
+        bool ok = call(out msg);
+        UpdateLogMessage(name + "：" + msg, ok ? Color.White : Color.Red);
     }) { IsBackground = true }.Start();
 }
 
+private void runYccb() {
+    runRemote("远程抄报", serverUp.Yccb);
+}
+
 private void runYcqk() {
-    new Thread(() => {
-        string msg;
-        bool ok = serverUp.Ycqk(out msg);
-        UpdateLogMessage("远程清卡：" + msg, ok ? Color.White : Color.Red);
-    }) { IsBackground = true }.Start();
+    runRemote("远程清卡", serverUp.Ycqk);
 }
 
 private delegate void UpdateLogMessageDelegate(string message, Color color);

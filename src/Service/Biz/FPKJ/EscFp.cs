@@ -31,7 +31,7 @@ namespace core.Service.Biz.FPKJ
         /// Wraps _NotNull and throws with the node name prefixed to the "不能为空" message when the
         /// value is null or empty; with the default empty nodeName the message names no field.
         /// </summary>
-        private static string _NotNullWithMsg(XmlNode obj, string nodeName = "")
+        internal static string _NotNullWithMsg(XmlNode obj, string nodeName = "")
         {
             var value = _NotNull(obj);
             if (string.IsNullOrEmpty(value))
@@ -41,6 +41,27 @@ namespace core.Service.Biz.FPKJ
             else
             {
                 return value;
+            }
+        }
+
+        /// <summary>
+        /// Throws unless the goods code names one usable, non-summary row of the local coding table.
+        /// </summary>
+        internal static void CheckBmxx(string flbm)
+        {
+            // The goods code must match exactly one row in the local coding table; a null table,
+            // no row or several rows all raise the same error.
+            DataTable dataBaseSpxx = ServiceCommon.GetBmxx(flbm);
+            if (dataBaseSpxx == null || dataBaseSpxx.Rows.Count > 1 || dataBaseSpxx.Rows.Count == 0)
+            {
+                throw new Exception(string.Format("商品编码有误，与开票软件中不匹配"));
+            }
+
+            // A single matching row still fails if HZX is "Y" or KYZT is "N", the summary-item and
+            // unusable cases named in the error.
+            if ("Y".Equals(dataBaseSpxx.Rows[0]["HZX"]) || "N".Equals(dataBaseSpxx.Rows[0]["KYZT"]))
+            {
+                throw new Exception(string.Format("商品编码有误，该商品编码是汇总项或者不可用"));
             }
         }
 
@@ -145,20 +166,8 @@ namespace core.Service.Biz.FPKJ
                 yhbs = "0";
             }
 
-            // The goods code must match exactly one row in the local coding table; a null table,
-            // no row or several rows all raise the same error.
-            DataTable dataBaseSpxx = ServiceCommon.GetBmxx(flbm);
-            if (dataBaseSpxx == null || dataBaseSpxx.Rows.Count > 1 || dataBaseSpxx.Rows.Count == 0)
-            {
-                throw new Exception(string.Format("商品编码有误，与开票软件中不匹配"));
-            }
+            CheckBmxx(flbm);
 
-            // A single matching row still fails if HZX is "Y" or KYZT is "N", the summary-item and
-            // unusable cases named in the error.
-            if ("Y".Equals(dataBaseSpxx.Rows[0]["HZX"]) || "N".Equals(dataBaseSpxx.Rows[0]["KYZT"]))
-            {
-                throw new Exception(string.Format("商品编码有误，该商品编码是汇总项或者不可用"));
-            }
             Fpxx fpxx = new Fpxx();
             fpxx.fplx = (FPLX)42;
             // Machine number and issue date come from FpManager's GetMachineNum and GetJskClock,

@@ -6,31 +6,21 @@
  */
 using System;
 using System.Collections.Generic;
-using System.Data;
 using System.Xml;
 using Aisino.Framework.Plugin.Core.Util;
 using Aisino.Fwkp.BusinessObject;
 using core.Common;
 using core.Service.Common;
+using core.Service.Biz.FPKJ;
 
 namespace core.Service.Biz.FPKJ.BuildBy
 {
     class FpkjByFpxx
     {
-        private static string _NotNullWithMsg(XmlNode obj, string nodeName)
-        {
-            var value = ServiceCommon._NotNull(obj);
-            if (string.IsNullOrEmpty(value))
-            {
-                throw new Exception(nodeName + "不能为空");
-            }
-            return value;
-        }
-
         public static Fpxx BuildFpxx(XmlDocument xmlDoc, string fpdm, string fphm, string xfsh, string xfmc, int zyfplx, FPHXZ fphxz, string hsjbz, FPLX fplx)
         {
             XmlNode input = xmlDoc.SelectSingleNode("/business/body/input");
-            var kplx = _NotNullWithMsg(input.SelectSingleNode("kplx"), "kplx");
+            var kplx = EscFp._NotNullWithMsg(input.SelectSingleNode("kplx"), "kplx");
             Fpxx fpxx = new Fpxx();
             fpxx.fplx = fplx;
             fpxx.zyfpLx = (ZYFP_LX)zyfplx;
@@ -38,8 +28,8 @@ namespace core.Service.Biz.FPKJ.BuildBy
             fpxx.fphm = fphm;
             fpxx.xfsh = xfsh;
             fpxx.xfmc = xfmc;
-            fpxx.gfmc = _NotNullWithMsg(input.SelectSingleNode("gfmc"), "gfmc");
-            fpxx.gfsh = fplx == FPLX.ZYFP ? _NotNullWithMsg(input.SelectSingleNode("gfdm"), "gfdm").ToUpper() : ServiceCommon._NotNull(input.SelectSingleNode("gfdm")).ToUpper();
+            fpxx.gfmc = EscFp._NotNullWithMsg(input.SelectSingleNode("gfmc"), "gfmc");
+            fpxx.gfsh = fplx == FPLX.ZYFP ? EscFp._NotNullWithMsg(input.SelectSingleNode("gfdm"), "gfdm").ToUpper() : ServiceCommon._NotNull(input.SelectSingleNode("gfdm")).ToUpper();
             fpxx.gfdzdh = ServiceCommon._NotNull(input.SelectSingleNode("gfdzdh"));
             fpxx.gfyhzh = ServiceCommon._NotNull(input.SelectSingleNode("gfyhzh"));
             fpxx.xfdzdh = ServiceCommon._NotNull(input.SelectSingleNode("xfdzdh"));
@@ -58,18 +48,10 @@ namespace core.Service.Biz.FPKJ.BuildBy
             }
             foreach (XmlNode group in groups)
             {
-                string spbm = _NotNullWithMsg(group.SelectSingleNode("spbm"), "spbm");
-                DataTable bmxx = ServiceCommon.GetBmxx(spbm);
-                if (bmxx == null || bmxx.Rows.Count != 1)
-                {
-                    throw new Exception("商品编码有误，与开票软件中不匹配");
-                }
-                if ("Y".Equals(bmxx.Rows[0]["HZX"]) || "N".Equals(bmxx.Rows[0]["KYZT"]))
-                {
-                    throw new Exception("商品编码有误，该商品编码是汇总项或者不可用");
-                }
-                decimal je = decimal.Parse(_NotNullWithMsg(group.SelectSingleNode("je"), "je"));
-                string slv = _NotNullWithMsg(group.SelectSingleNode("sl"), "sl");
+                string spbm = EscFp._NotNullWithMsg(group.SelectSingleNode("spbm"), "spbm");
+                EscFp.CheckBmxx(spbm);
+                decimal je = decimal.Parse(EscFp._NotNullWithMsg(group.SelectSingleNode("je"), "je"));
+                string slv = EscFp._NotNullWithMsg(group.SelectSingleNode("sl"), "sl");
                 decimal se = Math.Round(je * decimal.Parse(slv) / ("1".Equals(hsjbz) ? 1 + decimal.Parse(slv) : 1), 2);
                 if ("1".Equals(hsjbz))
                 {
@@ -77,7 +59,7 @@ namespace core.Service.Biz.FPKJ.BuildBy
                 }
                 string yhzcbs = ServiceCommon._NotNull(group.SelectSingleNode("yhzcbs"));
                 var mx = new Dictionary<SPXX, string>();
-                mx[SPXX.SPMC] = _NotNullWithMsg(group.SelectSingleNode("spmc"), "spmc");
+                mx[SPXX.SPMC] = EscFp._NotNullWithMsg(group.SelectSingleNode("spmc"), "spmc");
                 mx[SPXX.GGXH] = ServiceCommon._NotNull(group.SelectSingleNode("ggxh"));
                 mx[SPXX.JLDW] = ServiceCommon._NotNull(group.SelectSingleNode("dw"));
                 mx[SPXX.SL] = ServiceCommon._NotNull(group.SelectSingleNode("spsl"));
