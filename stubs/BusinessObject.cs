@@ -24,9 +24,9 @@ namespace Aisino.Fwkp.BusinessObject
         public string fpdm = "", fphm = "", kprq, jqbh = "", mw, jym, sign, bmbbbh, bz, wspzhm;
         public string gfmc, gfsh, gfdzdh, gfyhzh, xfmc, xfsh, xfdzdh, xfyhzh, xfdh, xfdz, xfzh, xfyh;
         public string je, se, sLv, kpr, skr, fhr, kpsxh, dzsyh, zfsj, redNum, zgswjgdm, zgswjgmc;
-        public string blueFpdm = "", blueFphm = "", zyspmc, zyspsm, xsdjbh, dw, xcrs, yshwxx;
+        public string blueFpdm = "", blueFphm = "", zyspmc, zyspsm, xsdjbh, dw, xcrs, yshwxx = "";
         public string cyrmc, cyrnsrsbh, spfmc, spfnsrsbh, shrmc, shrnsrsbh, fhrmc, fhrnsrsbh, qyd, czch, ccdw;
-        public string cllx, cpxh, cd, hgzh, jkzmsh, sjdh, fdjhm, clsbdh, sccjmc;
+        public string cllx, cpxh = "", cd, hgzh, jkzmsh, sjdh, fdjhm, clsbdh, sccjmc;
         public string esc_qylx, esc_kpr, esc_gfdm, esc_gfdh, esc_gfdz, esc_xfmc, esc_xfdm, esc_xfdh, esc_xfdz;
         public string esc_cpzh, esc_djzh, esc_cllx, esc_cjh, esc_cpxh, esc_cgsmc, esc_jymc, esc_jydz, esc_jysh;
         public string esc_jyyhzh, esc_jydh, esc_scmc, esc_scdz, esc_scsh, esc_scyhzh, esc_scdh, esc_bz;

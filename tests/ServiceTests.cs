@@ -127,6 +127,11 @@ public class ServiceTests
             XmlDocument cx = Cx(w, month + "<fpsy>" + (int.Parse(count) - 1) + "</fpsy><xfbz>1</xfbz>");
             Assert.Equal("0", Window.Text(cx, "//returncode"));
             Assert.Equal("月查询购方", Window.Text(cx, "//Info/GFMC"));
+            Kp(w, Ptfp.Replace("007", "005"));
+            Kp(w, Ptfp.Replace("007", "009"));
+            int last = int.Parse(Cx(w, month).SelectSingleNode("//fpxx/@count").Value) - 1;
+            Assert.NotNull(Cx(w, month + "<fpsy>" + (last - 1) + "</fpsy><xfbz>1</xfbz>").SelectSingleNode("//Info[@fpitem='1']"));
+            Assert.NotNull(Cx(w, month + "<fpsy>" + last + "</fpsy><xfbz>1</xfbz>").SelectSingleNode("//Info/YSHWXX"));
             Assert.Equal("2", Window.Text(Cx(w, "<cxfs>1</cxfs><year>" + (now.Year - 1) + "</year><month>1</month>"), "//returncode"));
         }
     }

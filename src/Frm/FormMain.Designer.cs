@@ -84,6 +84,8 @@ namespace core.Frm
             this.groupBox1.Text = "日志";
             this.txtLog.BackColor = System.Drawing.Color.Black;
             this.txtLog.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.txtLog.Location = new System.Drawing.Point(3, 17);
+            this.txtLog.Size = new System.Drawing.Size(554, 280);
             this.txtLog.ReadOnly = true;
             // menuStrip1
             this.menuStrip1.Items.AddRange(new System.Windows.Forms.ToolStripItem[] { this.systemSetToolStripMenuItem, this.CommonFuncToolStripMenuItem });
