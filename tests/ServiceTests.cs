@@ -130,7 +130,7 @@ public class ServiceTests
             Kp(w, Ptfp.Replace("007", "005"));
             Kp(w, Ptfp.Replace("007", "009"));
             int last = int.Parse(Cx(w, month).SelectSingleNode("//fpxx/@count").Value) - 1;
-            Assert.NotNull(Cx(w, month + "<fpsy>" + (last - 1) + "</fpsy><xfbz>1</xfbz>").SelectSingleNode("//Info[@fpitem='1']"));
+            Assert.Equal(1, Cx(w, month + "<fpsy>" + (last - 1) + "</fpsy><xfbz>1</xfbz>").SelectNodes("//Info[@fpitem='1']/XFDZ").Count);
             Assert.NotNull(Cx(w, month + "<fpsy>" + last + "</fpsy><xfbz>1</xfbz>").SelectSingleNode("//Info/YSHWXX"));
             Assert.Equal("2", Window.Text(Cx(w, "<cxfs>1</cxfs><year>" + (now.Year - 1) + "</year><month>1</month>"), "//returncode"));
         }

@@ -876,7 +876,7 @@ namespace core.Service.Biz
                     XmlElement element4 = document.CreateElement("CLLX");
                     element4.InnerText = fpxx.cllx;
                     newChild.AppendChild(element4);
-                    XmlElement element5 = document.CreateElement("XFDZ");
+                    XmlElement element5 = document.CreateElement("CPXH");
                     element5.InnerText = fpxx.cpxh;
                     newChild.AppendChild(element5);
                     XmlElement element6 = document.CreateElement("CD");

@@ -137,6 +137,7 @@ namespace core.Service.Biz
                         "<slkjdm></slkjdm>" +
                         "<mzsghwbz>N</mzsghwbz>" +
                         "<scqd>" + fpxx.Cpybh + "</scqd>" +
+                        "<sbxx>" +
                         "<slkjdm/>" +
                         "<sblx/>" +
                         "<slbj/>" +
@@ -414,6 +415,7 @@ namespace core.Service.Biz
                         "<slkjdm></slkjdm>" +
                         "<mzsghwbz>N</mzsghwbz>" +
                         "<scqd>" + fpxx.Cpybh + "</scqd>" +
+                        "<sbxx>" +
                         "<slkjdm/>" +
                         "<sblx/>" +
                         "<slbj/>" +
