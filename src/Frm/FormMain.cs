@@ -84,7 +84,7 @@ namespace core.Frm
         /// <summary>
         /// Static, so uploads are serialised across every FormMain instance, not just this one.
         /// </summary>
-        private static readonly object uplo = new object();
+        private static readonly object uploadLock = new object();
         /// <summary>
         /// The plugin folder sits under the executable's directory, e.g. C:\App plus \plugin.
         /// </summary>
@@ -106,9 +106,8 @@ namespace core.Frm
 private object[] upload(string fplx, string fpdm, int fphm) {
     // Only one upload runs at a time; EnableButton(1) also runs inside the lock, so the button
     // state is updated before the next waiting upload starts.
-    lock (uplo) {
-        object[] flag = new object[3];
-        flag = TaskApi.UploadInv(fplx, fpdm, fphm);
+    lock (uploadLock) {
+        object[] flag = TaskApi.UploadInv(fplx, fpdm, fphm);
         this.EnableButton(1);
         return flag;
     }
@@ -124,11 +123,10 @@ private string SendField_wc(string URL, string postData) {
         // The service expects a form post, so the body is UTF-8 key=value text rather than raw
         // XML.
         webclient.Headers.Set("Content-Type", "application/x-www-form-urlencoded");
-        byte[] postData1 = Encoding.GetEncoding("utf-8").GetBytes(postData.ToString());
+        byte[] postData1 = Encoding.GetEncoding("utf-8").GetBytes(postData);
         webclient.Headers.Add("ContentLength", postData1.Length.ToString());
 
-        byte[] bSuccess;
-        bSuccess = webclient.UploadData(URL, "POST", postData1);
+        byte[] bSuccess = webclient.UploadData(URL, "POST", postData1);
         string strSuccess = Encoding.GetEncoding("utf-8").GetString(bSuccess);
         return strSuccess;
     } catch (Exception) {
@@ -270,7 +268,7 @@ private void YcqkToolStripMenuItem_Click(object sender, EventArgs e) {
     runYcqk();
 }
 
-private void dd() {
+private void serve() {
     try {
         this.loop(ltn);
     } catch (Exception) {
@@ -279,7 +277,7 @@ private void dd() {
     }
 }
 
-private void de() {
+private void selfCheck() {
     try {
         int k = 0;
         // Retries once a second: after the 11th failed check k reaches 11, which exceeds 10, so
@@ -310,9 +308,9 @@ public void StartService() {
         UpdateLogMessage("服务启动失败：" + ex.Message, Color.Red);
         return;
     }
-    t = new Thread(dd) { IsBackground = true };
+    t = new Thread(serve) { IsBackground = true };
     t.Start();
-    checkThread = new Thread(de) { IsBackground = true };
+    checkThread = new Thread(selfCheck) { IsBackground = true };
     checkThread.Start();
     UpdateLogMessage("服务已启动：http://" + ip + ":" + port + "/");
     EnableButton(1);

@@ -8,10 +8,5 @@ namespace core.Util
         {
             return LogManager.GetLogger(typeof(T));
         }
-
-        public static ILog GetLogger2<T>()
-        {
-            return LogManager.GetLogger(typeof(T));
-        }
     }
 }

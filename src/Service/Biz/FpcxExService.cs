@@ -854,7 +854,7 @@ namespace core.Service.Biz
                             }
                         }
                     }
-                    returnStr = new System.Text.StringBuilder(document.InnerXml.ToString());
+                    returnStr = new System.Text.StringBuilder(document.InnerXml);
                 }
                 else if (fpxx.fplx == Aisino.Fwkp.BusinessObject.FPLX.JDCFP)
                 {
@@ -1037,7 +1037,7 @@ namespace core.Service.Biz
                     }
                     // KPRQ is the last child of Info in this layout.
                     newChild.AppendChild(element49);
-                    returnStr = new System.Text.StringBuilder(document.InnerXml.ToString());
+                    returnStr = new System.Text.StringBuilder(document.InnerXml);
                 }
                 else
                 {
@@ -1268,15 +1268,15 @@ namespace core.Service.Biz
                         FPLX fplxEnum = core.Service.Common.ServiceCommon.ChgFplx(fplx);
                         // The service result is cast to object[] and its first element taken as
                         // Fpxx. A null result, or a first element of another type, leaves
-                        // FpxxeTest null, and the next line then throws, which produces a -1
+                        // fpxx null, and the next line then throws, which produces a -1
                         // reply.
-                        Aisino.Fwkp.BusinessObject.Fpxx FpxxeTest = ((object[])Aisino.Framework.Plugin.Core.Service.ServiceFactory.InvokePubService("Aisino.Fwkp.Fpkj.FPChanXunWenBenJieKouShareMethods", new object[] { Invoice.FPLX2Str(fplxEnum), strFpdm, int.Parse(strFphm) }))[0] as Fpxx;
+                        Aisino.Fwkp.BusinessObject.Fpxx fpxx = ((object[])Aisino.Framework.Plugin.Core.Service.ServiceFactory.InvokePubService("Aisino.Fwkp.Fpkj.FPChanXunWenBenJieKouShareMethods", new object[] { Invoice.FPLX2Str(fplxEnum), strFpdm, int.Parse(strFphm) }))[0] as Fpxx;
                         // An empty fpdm on the returned object is the not-found signal and gives
                         // code 2.
-                        if (!string.IsNullOrEmpty(FpxxeTest.fpdm))
+                        if (!string.IsNullOrEmpty(fpxx.fpdm))
                         {
-                            log.Debug(FpxxeTest.fpdm+" "+FpxxeTest.fphm);
-                            fpxxXml.AppendLine(fpxx2xml(FpxxeTest));
+                            log.Debug(fpxx.fpdm+" "+fpxx.fphm);
+                            fpxxXml.AppendLine(fpxx2xml(fpxx));
                             log.Debug("单张发票查询开始");
                             // The count is fixed at 1 because this path converts exactly one
                             // invoice.

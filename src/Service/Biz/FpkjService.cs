@@ -49,8 +49,7 @@ namespace core.Service.Biz
 
         public override string doService(string args)
         {
-            var ret = doKp(args);
-            return ret;
+            return doKp(args);
         }
 
         #endregion 发票开票相关工作

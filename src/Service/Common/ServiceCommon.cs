@@ -33,9 +33,9 @@ namespace core.Service.Common
         /// <summary>
         /// Looks up the GB18030 encoding by name on each call. A null array makes GetString throw.
         /// </summary>
-        public static string GetString(byte[] byte_0)
+        public static string GetString(byte[] bytes)
         {
-            return Encoding.GetEncoding("GB18030").GetString(byte_0);
+            return Encoding.GetEncoding("GB18030").GetString(bytes);
         }
 
         /// <summary>

@@ -54,14 +54,14 @@ namespace core.Service.Biz.FPKJ
             DataTable dataBaseSpxx = ServiceCommon.GetBmxx(flbm);
             if (dataBaseSpxx == null || dataBaseSpxx.Rows.Count > 1 || dataBaseSpxx.Rows.Count == 0)
             {
-                throw new Exception(string.Format("商品编码有误，与开票软件中不匹配"));
+                throw new Exception("商品编码有误，与开票软件中不匹配");
             }
 
             // A single matching row still fails if HZX is "Y" or KYZT is "N", the summary-item and
             // unusable cases named in the error.
             if ("Y".Equals(dataBaseSpxx.Rows[0]["HZX"]) || "N".Equals(dataBaseSpxx.Rows[0]["KYZT"]))
             {
-                throw new Exception(string.Format("商品编码有误，该商品编码是汇总项或者不可用"));
+                throw new Exception("商品编码有误，该商品编码是汇总项或者不可用");
             }
         }
 

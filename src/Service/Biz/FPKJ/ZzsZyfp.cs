@@ -15,7 +15,7 @@ namespace core.Service.Biz.FPKJ
 {
     class ZzsZyfp
     {
-        private static readonly ILog log = LogUtil.GetLogger2<ZzsZyfp>();
+        private static readonly ILog log = LogUtil.GetLogger<ZzsZyfp>();
         public static readonly string FSFP_QD_SPMC = "详见清单";
         public static Fpxx GetZzsZyfp(XmlDocument xmlDoc, string fpdm, string fphm, string xfsh, string xfmc, int zyfplx, string hsjbz, FPLX _fplx)
         {

@@ -17,7 +17,7 @@ namespace fensatia.Fwkp.Fplygl.ProductOil
 {
     class ProductOilInterface
     {
-        private static ILog loger;
+        private static ILog logger;
         //log 用标记
         private static bool logFlag;
         //log路径
@@ -68,11 +68,9 @@ namespace fensatia.Fwkp.Fplygl.ProductOil
             parameters[0] = dcSlh;
             parameters[1] = operate;
             object rs = ReflectionUtil.Invoke(null, MethodInfo.GetCurrentMethod(), parameters);
-            // result is the same array as parameters, not a copy, so it shows whatever the invoked
-            // code wrote back.
-            object[] result = parameters;
+            // The invoked code writes the out value back into parameters.
             // A bool must be in slot 2 by now, since a null there makes this unboxing cast throw.
-            retFlag = (bool)result[2];
+            retFlag = (bool)parameters[2];
             return (List<OilInventoryItem>)rs;
         }
 
