@@ -58,84 +58,84 @@ namespace core.Service.Biz
                     XmlDocument document = new XmlDocument();
                     // The order of the AppendChild calls on Info fixes the order of the child
                     // elements in the output string; moving a block changes the serialized order.
-                    XmlElement newChild = document.CreateElement("Info");
-                    document.AppendChild(newChild);
-                    XmlElement element2 = document.CreateElement("GFMC");
+                    XmlElement info = document.CreateElement("Info");
+                    document.AppendChild(info);
+                    XmlElement gfmc = document.CreateElement("GFMC");
                     // Setting InnerText stores the value as a text node, so characters such as <
                     // or & in party names are escaped when InnerXml is serialized rather than
                     // breaking the document.
-                    element2.InnerText = fpxx.gfmc;
-                    newChild.AppendChild(element2);
-                    XmlElement element3 = document.CreateElement("GFSH");
-                    element3.InnerText = fpxx.gfsh;
-                    newChild.AppendChild(element3);
-                    XmlElement element4 = document.CreateElement("GFDZDH");
-                    element4.InnerText = fpxx.gfdzdh;
-                    newChild.AppendChild(element4);
-                    XmlElement element5 = document.CreateElement("GFYHZH");
-                    element5.InnerText = fpxx.gfyhzh;
-                    newChild.AppendChild(element5);
-                    XmlElement element6 = document.CreateElement("XFMC");
-                    element6.InnerText = fpxx.xfmc;
-                    newChild.AppendChild(element6);
-                    XmlElement element7 = document.CreateElement("XFSH");
-                    element7.InnerText = fpxx.xfsh;
-                    newChild.AppendChild(element7);
-                    XmlElement element8 = document.CreateElement("XFDZDH");
-                    element8.InnerText = fpxx.xfdzdh;
-                    newChild.AppendChild(element8);
-                    XmlElement element9 = document.CreateElement("XFYHZH");
-                    element9.InnerText = fpxx.xfyhzh;
-                    newChild.AppendChild(element9);
-                    XmlElement element10 = document.CreateElement("BZ");
+                    gfmc.InnerText = fpxx.gfmc;
+                    info.AppendChild(gfmc);
+                    XmlElement gfsh = document.CreateElement("GFSH");
+                    gfsh.InnerText = fpxx.gfsh;
+                    info.AppendChild(gfsh);
+                    XmlElement gfdzdh = document.CreateElement("GFDZDH");
+                    gfdzdh.InnerText = fpxx.gfdzdh;
+                    info.AppendChild(gfdzdh);
+                    XmlElement gfyhzh = document.CreateElement("GFYHZH");
+                    gfyhzh.InnerText = fpxx.gfyhzh;
+                    info.AppendChild(gfyhzh);
+                    XmlElement xfmc = document.CreateElement("XFMC");
+                    xfmc.InnerText = fpxx.xfmc;
+                    info.AppendChild(xfmc);
+                    XmlElement xfsh = document.CreateElement("XFSH");
+                    xfsh.InnerText = fpxx.xfsh;
+                    info.AppendChild(xfsh);
+                    XmlElement xfdzdh = document.CreateElement("XFDZDH");
+                    xfdzdh.InnerText = fpxx.xfdzdh;
+                    info.AppendChild(xfdzdh);
+                    XmlElement xfyhzh = document.CreateElement("XFYHZH");
+                    xfyhzh.InnerText = fpxx.xfyhzh;
+                    info.AppendChild(xfyhzh);
+                    XmlElement bz = document.CreateElement("BZ");
                     // bz is held as Base64. Its bytes are decoded and turned into text by
                     // ToolUtil.GetString. If bz is not valid Base64, Convert throws
                     // FormatException, the catch runs, and the whole invoice comes back as an
                     // empty string.
-                    element10.InnerText = ToolUtil.GetString(Convert.FromBase64String(fpxx.bz));
-                    newChild.AppendChild(element10);
-                    XmlElement element11 = document.CreateElement("KPR");
-                    element11.InnerText = fpxx.kpr;
-                    newChild.AppendChild(element11);
-                    XmlElement element12 = document.CreateElement("SKR");
-                    element12.InnerText = fpxx.skr;
-                    newChild.AppendChild(element12);
-                    XmlElement element13 = document.CreateElement("FHR");
-                    element13.InnerText = fpxx.fhr;
-                    newChild.AppendChild(element13);
-                    XmlElement element14 = document.CreateElement("KPSXH");
-                    element14.InnerText = fpxx.kpsxh;
-                    newChild.AppendChild(element14);
-                    XmlElement element15 = document.CreateElement("DZSYH");
-                    element15.InnerText = fpxx.dzsyh;
-                    newChild.AppendChild(element15);
-                    XmlElement element16 = document.CreateElement("QDBZ");
+                    bz.InnerText = ToolUtil.GetString(Convert.FromBase64String(fpxx.bz));
+                    info.AppendChild(bz);
+                    XmlElement kpr = document.CreateElement("KPR");
+                    kpr.InnerText = fpxx.kpr;
+                    info.AppendChild(kpr);
+                    XmlElement skr = document.CreateElement("SKR");
+                    skr.InnerText = fpxx.skr;
+                    info.AppendChild(skr);
+                    XmlElement fhr = document.CreateElement("FHR");
+                    fhr.InnerText = fpxx.fhr;
+                    info.AppendChild(fhr);
+                    XmlElement kpsxh = document.CreateElement("KPSXH");
+                    kpsxh.InnerText = fpxx.kpsxh;
+                    info.AppendChild(kpsxh);
+                    XmlElement dzsyh = document.CreateElement("DZSYH");
+                    dzsyh.InnerText = fpxx.dzsyh;
+                    info.AppendChild(dzsyh);
+                    XmlElement qdbz = document.CreateElement("QDBZ");
                     // QDBZ is "1" whenever Qdxx is non-null, even when the list is empty. The QDS
                     // block further down is emitted under the same non-null test, so the flag and
                     // the presence of QDS stay in step.
-                    element16.InnerText = (fpxx.Qdxx == null) ? "0" : "1";
-                    newChild.AppendChild(element16);
-                    XmlElement element17 = document.CreateElement("BMBBBH");
-                    element17.InnerText = fpxx.bmbbbh;
-                    newChild.AppendChild(element17);
-                    XmlElement element18 = document.CreateElement("JE");
-                    element18.InnerText = fpxx.je;
-                    newChild.AppendChild(element18);
-                    XmlElement element19 = document.CreateElement("SE");
-                    element19.InnerText = fpxx.se;
-                    newChild.AppendChild(element19);
-                    XmlElement element20 = document.CreateElement("ZHSL");
-                    element20.InnerText = fpxx.sLv;
-                    newChild.AppendChild(element20);
-                    XmlElement element21 = document.CreateElement("sign");
-                    element21.InnerText = fpxx.sign;
-                    newChild.AppendChild(element21);
-                    XmlElement element22 = document.CreateElement("ZFBZ");
+                    qdbz.InnerText = (fpxx.Qdxx == null) ? "0" : "1";
+                    info.AppendChild(qdbz);
+                    XmlElement bmbbbh = document.CreateElement("BMBBBH");
+                    bmbbbh.InnerText = fpxx.bmbbbh;
+                    info.AppendChild(bmbbbh);
+                    XmlElement je = document.CreateElement("JE");
+                    je.InnerText = fpxx.je;
+                    info.AppendChild(je);
+                    XmlElement se = document.CreateElement("SE");
+                    se.InnerText = fpxx.se;
+                    info.AppendChild(se);
+                    XmlElement zhsl = document.CreateElement("ZHSL");
+                    zhsl.InnerText = fpxx.sLv;
+                    info.AppendChild(zhsl);
+                    XmlElement sign = document.CreateElement("sign");
+                    sign.InnerText = fpxx.sign;
+                    info.AppendChild(sign);
+                    XmlElement zfbz = document.CreateElement("ZFBZ");
                     // Written with ToString of zfbz as it is, with no mapping to 1/0 as is done
                     // for DYBZ.
-                    element22.InnerText = fpxx.zfbz.ToString();
-                    newChild.AppendChild(element22);
-                    XmlElement element23 = document.CreateElement("ZFSJ");
+                    zfbz.InnerText = fpxx.zfbz.ToString();
+                    info.AppendChild(zfbz);
+                    XmlElement zfsj = document.CreateElement("ZFSJ");
                     DateTime time;
                     // The date is parsed with the current culture. If TryParse fails or zfsj is
                     // empty, ZFSJ is still appended but stays empty. On success it becomes 14
@@ -145,53 +145,53 @@ namespace core.Service.Biz
                     {
                         if (fpxx.fplx == Aisino.Fwkp.BusinessObject.FPLX.DZFP)
                         {
-                            element23.InnerText = time.ToString("yyyyMMddHHmmss");
+                            zfsj.InnerText = time.ToString("yyyyMMddHHmmss");
                         }
                         else
                         {
-                            element23.InnerText = time.ToString("yyyyMMddHHmmss");
+                            zfsj.InnerText = time.ToString("yyyyMMddHHmmss");
                         }
                     }
-                    newChild.AppendChild(element23);
-                    XmlElement element24 = document.CreateElement("MW");
+                    info.AppendChild(zfsj);
+                    XmlElement mw = document.CreateElement("MW");
                     // The stored mw value is passed through ServiceCommon.DeMw before it is
                     // written. The JSFP layout writes an empty MW instead.
-                    element24.InnerText = core.Service.Common.ServiceCommon.DeMw(fpxx.mw);
-                    newChild.AppendChild(element24);
-                    XmlElement element25 = document.CreateElement("JYM");
-                    element25.InnerText = fpxx.jym;
-                    newChild.AppendChild(element25);
-                    XmlElement element26 = document.CreateElement("FPDM");
-                    element26.InnerText = fpxx.fpdm;
-                    newChild.AppendChild(element26);
-                    XmlElement element27 = document.CreateElement("FPHM");
-                    element27.InnerText = fpxx.fphm;
-                    newChild.AppendChild(element27);
-                    XmlElement element28 = document.CreateElement("BSZT");
-                    element28.InnerText = fpxx.bszt.ToString();
-                    newChild.AppendChild(element28);
-                    XmlElement element29 = document.CreateElement("FPLXDM");
+                    mw.InnerText = core.Service.Common.ServiceCommon.DeMw(fpxx.mw);
+                    info.AppendChild(mw);
+                    XmlElement jym = document.CreateElement("JYM");
+                    jym.InnerText = fpxx.jym;
+                    info.AppendChild(jym);
+                    XmlElement fpdm = document.CreateElement("FPDM");
+                    fpdm.InnerText = fpxx.fpdm;
+                    info.AppendChild(fpdm);
+                    XmlElement fphm = document.CreateElement("FPHM");
+                    fphm.InnerText = fpxx.fphm;
+                    info.AppendChild(fphm);
+                    XmlElement bszt = document.CreateElement("BSZT");
+                    bszt.InnerText = fpxx.bszt.ToString();
+                    info.AppendChild(bszt);
+                    XmlElement fplxdm = document.CreateElement("FPLXDM");
                     // FPLXDM is the numeric value of the FPLX enum member, not its name, so
                     // renumbering the enum changes this output.
-                    element29.InnerText = ((int)fpxx.fplx).ToString();
-                    newChild.AppendChild(element29);
-                    XmlElement element30 = document.CreateElement("YFPDM");
-                    element30.InnerText = fpxx.blueFpdm.ToString();
-                    newChild.AppendChild(element30);
-                    XmlElement element31 = document.CreateElement("YFPHM");
-                    element31.InnerText = fpxx.blueFphm.ToString();
-                    newChild.AppendChild(element31);
-                    XmlElement element32 = document.CreateElement("JQBH");
-                    element32.InnerText = fpxx.jqbh.ToString();
-                    newChild.AppendChild(element32);
-                    XmlElement element33 = document.CreateElement("JMBBH");
-                    element33.InnerText = fpxx.jqbh.ToString();
-                    newChild.AppendChild(element33);
-                    XmlElement element34 = document.CreateElement("TSPZ");
+                    fplxdm.InnerText = ((int)fpxx.fplx).ToString();
+                    info.AppendChild(fplxdm);
+                    XmlElement yfpdm = document.CreateElement("YFPDM");
+                    yfpdm.InnerText = fpxx.blueFpdm.ToString();
+                    info.AppendChild(yfpdm);
+                    XmlElement yfphm = document.CreateElement("YFPHM");
+                    yfphm.InnerText = fpxx.blueFphm.ToString();
+                    info.AppendChild(yfphm);
+                    XmlElement jqbh = document.CreateElement("JQBH");
+                    jqbh.InnerText = fpxx.jqbh.ToString();
+                    info.AppendChild(jqbh);
+                    XmlElement jmbbh = document.CreateElement("JMBBH");
+                    jmbbh.InnerText = fpxx.jqbh.ToString();
+                    info.AppendChild(jmbbh);
+                    XmlElement tspz = document.CreateElement("TSPZ");
                     // TSPZ likewise carries the integer value of the zyfpLx enum.
-                    element34.InnerText = ((int)fpxx.zyfpLx).ToString();
-                    newChild.AppendChild(element34);
-                    XmlElement element35 = document.CreateElement("KPRQ");
+                    tspz.InnerText = ((int)fpxx.zyfpLx).ToString();
+                    info.AppendChild(tspz);
+                    XmlElement kprq = document.CreateElement("KPRQ");
                     DateTime time2;
                     // KPRQ is filled here but only appended after DYBZ, so DYBZ comes before KPRQ
                     // in the output. An unparsable kprq leaves KPRQ empty.
@@ -199,23 +199,23 @@ namespace core.Service.Biz
                     {
                         if (fpxx.fplx == Aisino.Fwkp.BusinessObject.FPLX.DZFP)
                         {
-                            element35.InnerText = time2.ToString("yyyyMMddHHmmss");
+                            kprq.InnerText = time2.ToString("yyyyMMddHHmmss");
                         }
                         else
                         {
-                            element35.InnerText = time2.ToString("yyyyMMddHHmmss");
+                            kprq.InnerText = time2.ToString("yyyyMMddHHmmss");
                         }
                     }
-                    XmlElement element36 = document.CreateElement("DYBZ");
+                    XmlElement dybz = document.CreateElement("DYBZ");
                     // dybz is a bool, mapped to "1" for true and "0" for false.
-                    element36.InnerText = fpxx.dybz ? "1" : "0";
-                    newChild.AppendChild(element36);
-                    newChild.AppendChild(element35);
-                    XmlElement element37 = document.CreateElement("MXS");
+                    dybz.InnerText = fpxx.dybz ? "1" : "0";
+                    info.AppendChild(dybz);
+                    info.AppendChild(kprq);
+                    XmlElement mxs = document.CreateElement("MXS");
                     // The count attribute is set from the size of Mxxx, and one MX child per entry
                     // is added to MXS below.
-                    element37.SetAttribute("count", fpxx.Mxxx.Count.ToString());
-                    newChild.AppendChild(element37);
+                    mxs.SetAttribute("count", fpxx.Mxxx.Count.ToString());
+                    info.AppendChild(mxs);
                     if ((fpxx.Mxxx != null) && (fpxx.Mxxx.Count > 0))
                     {
                         // Each line item is a Dictionary keyed by SPXX. SPMC, GGXH, JLDW, SL, JE,
@@ -223,175 +223,175 @@ namespace core.Service.Biz
                         // throws KeyNotFoundException and the invoice becomes an empty string.
                         foreach (Dictionary<SPXX, string> dictionary in fpxx.Mxxx)
                         {
-                            XmlElement newElem = document.CreateElement("MX");
-                            element37.AppendChild(newElem);
-                            XmlElement element1 = document.CreateElement("SPMC");
-                            element1.InnerText = dictionary[SPXX.SPMC];
-                            newElem.AppendChild(element1);
+                            XmlElement mx = document.CreateElement("MX");
+                            mxs.AppendChild(mx);
+                            XmlElement mxSpmc = document.CreateElement("SPMC");
+                            mxSpmc.InnerText = dictionary[SPXX.SPMC];
+                            mx.AppendChild(mxSpmc);
 
-                            XmlElement element3_1 = document.CreateElement("GGXH");
-                            element3_1.InnerText = dictionary[SPXX.GGXH];
-                            newElem.AppendChild(element3_1);
+                            XmlElement mxGgxh = document.CreateElement("GGXH");
+                            mxGgxh.InnerText = dictionary[SPXX.GGXH];
+                            mx.AppendChild(mxGgxh);
 
-                            XmlElement element4_1 = document.CreateElement("JLDW");
-                            element4_1.InnerText = dictionary[SPXX.JLDW];
-                            newElem.AppendChild(element4_1);
+                            XmlElement mxJldw = document.CreateElement("JLDW");
+                            mxJldw.InnerText = dictionary[SPXX.JLDW];
+                            mx.AppendChild(mxJldw);
 
-                            XmlElement element5_1 = document.CreateElement("SL");
-                            element5_1.InnerText = dictionary[SPXX.SL];
-                            newElem.AppendChild(element5_1);
+                            XmlElement mxSl = document.CreateElement("SL");
+                            mxSl.InnerText = dictionary[SPXX.SL];
+                            mx.AppendChild(mxSl);
 
-                            XmlElement element6_1 = document.CreateElement("JE");
-                            element6_1.InnerText = dictionary[SPXX.JE];
-                            newElem.AppendChild(element6_1);
+                            XmlElement mxJe = document.CreateElement("JE");
+                            mxJe.InnerText = dictionary[SPXX.JE];
+                            mx.AppendChild(mxJe);
 
-                            XmlElement element7_1;
+                            XmlElement mxDj;
                             // DJ (unit price) is derived only when SL is non-empty, as |JE|
                             // divided by |SL|. For example, JE "-200" and SL "4" give 200 / 4 =
                             // 50, written "50", so negative amounts still yield a positive price.
                             // Both numbers are parsed with the current culture. If SL is "0",
                             // double division gives infinity (or NaN when JE is also zero) instead
                             // of throwing. An empty JE with a non-empty SL throws FormatException.
-                            if (!string.IsNullOrEmpty(element5_1.InnerText))
+                            if (!string.IsNullOrEmpty(mxSl.InnerText))
                             {
-                                double d = Math.Abs(double.Parse(element6_1.InnerText)) / Math.Abs(double.Parse(element5_1.InnerText));
-                                element7_1 = document.CreateElement("DJ");
+                                double d = Math.Abs(double.Parse(mxJe.InnerText)) / Math.Abs(double.Parse(mxSl.InnerText));
+                                mxDj = document.CreateElement("DJ");
 
                                 // Uses the default double format, so uneven quotients keep all
                                 // significant digits. For example, JE "100" and SL "3" give
                                 // "33.3333333333333".
-                                element7_1.InnerText = d.ToString();
-                                newElem.AppendChild(element7_1);
+                                mxDj.InnerText = d.ToString();
+                                mx.AppendChild(mxDj);
                             }
 
-                            XmlElement element7_2 = document.CreateElement("HSJBZ");
+                            XmlElement mxHsjbz = document.CreateElement("HSJBZ");
                             // HSJBZ is written as a constant "0" for every line.
-                            element7_2.InnerText = "0";
-                            newElem.AppendChild(element7_2);
-                            XmlElement element7_3 = document.CreateElement("FPHXZ");
-                            element7_3.InnerText = dictionary[SPXX.FPHXZ];
-                            newElem.AppendChild(element7_3);
-                            XmlElement element8_1 = document.CreateElement("SLV");
-                            element8_1.InnerText = dictionary[SPXX.SLV];
-                            newElem.AppendChild(element8_1);
+                            mxHsjbz.InnerText = "0";
+                            mx.AppendChild(mxHsjbz);
+                            XmlElement mxFphxz = document.CreateElement("FPHXZ");
+                            mxFphxz.InnerText = dictionary[SPXX.FPHXZ];
+                            mx.AppendChild(mxFphxz);
+                            XmlElement mxSlv = document.CreateElement("SLV");
+                            mxSlv.InnerText = dictionary[SPXX.SLV];
+                            mx.AppendChild(mxSlv);
 
-                            XmlElement element9_1 = document.CreateElement("SE");
-                            element9_1.InnerText = dictionary[SPXX.SE];
-                            newElem.AppendChild(element9_1);
-                            XmlElement element10_1 = document.CreateElement("SPBH");
-                            element10_1.InnerText = dictionary[SPXX.SPBH];
-                            newElem.AppendChild(element10_1);
+                            XmlElement mxSe = document.CreateElement("SE");
+                            mxSe.InnerText = dictionary[SPXX.SE];
+                            mx.AppendChild(mxSe);
+                            XmlElement mxSpbh = document.CreateElement("SPBH");
+                            mxSpbh.InnerText = dictionary[SPXX.SPBH];
+                            mx.AppendChild(mxSpbh);
                             // FLBM acts as the marker for the whole optional group. When FLBM is
                             // present, LSLVBS, XSYH and YHSM are read with the indexer too, so an
                             // entry that has FLBM but lacks one of these throws and drops the
                             // invoice.
                             if (dictionary.ContainsKey(SPXX.FLBM))
                             {
-                                XmlElement element10_2 = document.CreateElement("FLBM");
-                                element10_2.InnerText = dictionary[SPXX.FLBM];
-                                newElem.AppendChild(element10_2);
-                                XmlElement element10_3 = document.CreateElement("LSLVBS");
-                                element10_3.InnerText = dictionary[SPXX.LSLVBS];
-                                newElem.AppendChild(element10_3);
-                                XmlElement element10_4 = document.CreateElement("XSYH");
-                                element10_4.InnerText = dictionary[SPXX.XSYH];
-                                newElem.AppendChild(element10_4);
-                                XmlElement element10_5 = document.CreateElement("YHSM");
-                                element10_5.InnerText = dictionary[SPXX.YHSM];
-                                newElem.AppendChild(element10_5);
+                                XmlElement mxFlbm = document.CreateElement("FLBM");
+                                mxFlbm.InnerText = dictionary[SPXX.FLBM];
+                                mx.AppendChild(mxFlbm);
+                                XmlElement mxLslvbs = document.CreateElement("LSLVBS");
+                                mxLslvbs.InnerText = dictionary[SPXX.LSLVBS];
+                                mx.AppendChild(mxLslvbs);
+                                XmlElement mxXsyh = document.CreateElement("XSYH");
+                                mxXsyh.InnerText = dictionary[SPXX.XSYH];
+                                mx.AppendChild(mxXsyh);
+                                XmlElement mxYhsm = document.CreateElement("YHSM");
+                                mxYhsm.InnerText = dictionary[SPXX.YHSM];
+                                mx.AppendChild(mxYhsm);
                             }
                         }
                     }
                     // List rows (QD) are emitted only when Qdxx is non-null. Their field order
                     // differs from MX: SPBH appears only inside the FLBM group, and FPHXZ comes
-                    // last. A consumer relying on element order must treat MX and QD separately.
+                    // last. A consumer relying on qdFphxz order must treat MX and QD separately.
                     if (fpxx.Qdxx != null)
                     {
-                        XmlElement element11_1;
-                        XmlElement element12_1;
-                        XmlElement element13_1;
-                        XmlElement element14_1;
-                        XmlElement element15_1;
-                        XmlElement element16_1;
-                        XmlElement element17_1;
+                        XmlElement qdGgxh;
+                        XmlElement qdJldw;
+                        XmlElement qdSl;
+                        XmlElement qdJe;
+                        XmlElement qdSlv;
+                        XmlElement qdSe;
+                        XmlElement qdHsjbz;
                         // Logs the number of list rows before they are written, which helps to
                         // match log lines to large invoices.
                         log.Debug("有清单" + fpxx.Qdxx.Count);
-                        XmlElement element18_1 = document.CreateElement("QDS");
-                        element18_1.SetAttribute("count", fpxx.Qdxx.Count.ToString());
-                        newChild.AppendChild(element18_1);
+                        XmlElement qds = document.CreateElement("QDS");
+                        qds.SetAttribute("count", fpxx.Qdxx.Count.ToString());
+                        info.AppendChild(qds);
                         foreach (Dictionary<SPXX, string> dictionary in fpxx.Qdxx)
                         {
-                            XmlElement newElem = document.CreateElement("QD");
-                            element18_1.AppendChild(newElem);
-                            XmlElement element_1 = document.CreateElement("SPMC");
-                            element_1.InnerText = dictionary[SPXX.SPMC];
-                            newElem.AppendChild(element_1);
-                            element11_1 = document.CreateElement("GGXH");
-                            element11_1.InnerText = dictionary[SPXX.GGXH];
-                            newElem.AppendChild(element11_1);
-                            element12_1 = document.CreateElement("JLDW");
-                            element12_1.InnerText = dictionary[SPXX.JLDW];
-                            newElem.AppendChild(element12_1);
-                            element13_1 = document.CreateElement("SL");
-                            element13_1.InnerText = dictionary[SPXX.SL];
-                            newElem.AppendChild(element13_1);
-                            element14_1 = document.CreateElement("JE");
-                            element14_1.InnerText = dictionary[SPXX.JE];
-                            newElem.AppendChild(element14_1);
-                            XmlElement element15_2;
+                            XmlElement qd = document.CreateElement("QD");
+                            qds.AppendChild(qd);
+                            XmlElement qdSpmc = document.CreateElement("SPMC");
+                            qdSpmc.InnerText = dictionary[SPXX.SPMC];
+                            qd.AppendChild(qdSpmc);
+                            qdGgxh = document.CreateElement("GGXH");
+                            qdGgxh.InnerText = dictionary[SPXX.GGXH];
+                            qd.AppendChild(qdGgxh);
+                            qdJldw = document.CreateElement("JLDW");
+                            qdJldw.InnerText = dictionary[SPXX.JLDW];
+                            qd.AppendChild(qdJldw);
+                            qdSl = document.CreateElement("SL");
+                            qdSl.InnerText = dictionary[SPXX.SL];
+                            qd.AppendChild(qdSl);
+                            qdJe = document.CreateElement("JE");
+                            qdJe.InnerText = dictionary[SPXX.JE];
+                            qd.AppendChild(qdJe);
+                            XmlElement qdDj;
                             // The same |JE| / |SL| rule as for MX rows applies here, with the same
                             // behaviour for an empty or zero SL.
-                            if (!string.IsNullOrEmpty(element13_1.InnerText))
+                            if (!string.IsNullOrEmpty(qdSl.InnerText))
                             {
-                                double d = Math.Abs(double.Parse(element14_1.InnerText)) / Math.Abs(double.Parse(element13_1.InnerText));
-                                element15_2 = document.CreateElement("DJ");
+                                double d = Math.Abs(double.Parse(qdJe.InnerText)) / Math.Abs(double.Parse(qdSl.InnerText));
+                                qdDj = document.CreateElement("DJ");
 
-                                element15_2.InnerText = d.ToString();
-                                newElem.AppendChild(element15_2);
+                                qdDj.InnerText = d.ToString();
+                                qd.AppendChild(qdDj);
                             }
-                            element15_1 = document.CreateElement("SLV");
-                            element15_1.InnerText = dictionary[SPXX.SLV];
-                            newElem.AppendChild(element15_1);
-                            element16_1 = document.CreateElement("SE");
-                            element16_1.InnerText = dictionary[SPXX.SE];
-                            newElem.AppendChild(element16_1);
-                            element17_1 = document.CreateElement("HSJBZ");
-                            element17_1.InnerText = "0";
-                            newElem.AppendChild(element17_1);
+                            qdSlv = document.CreateElement("SLV");
+                            qdSlv.InnerText = dictionary[SPXX.SLV];
+                            qd.AppendChild(qdSlv);
+                            qdSe = document.CreateElement("SE");
+                            qdSe.InnerText = dictionary[SPXX.SE];
+                            qd.AppendChild(qdSe);
+                            qdHsjbz = document.CreateElement("HSJBZ");
+                            qdHsjbz.InnerText = "0";
+                            qd.AppendChild(qdHsjbz);
                             // In QD rows SPBH is read only when FLBM exists, so a row without FLBM
-                            // carries no SPBH element at all.
+                            // carries no SPBH qdFphxz at all.
                             if (dictionary.ContainsKey(SPXX.FLBM))
                             {
                                 XmlElement x = document.CreateElement("SPBH");
                                 x.InnerText = dictionary[SPXX.SPBH];
-                                newElem.AppendChild(x);
+                                qd.AppendChild(x);
 
                                 x = document.CreateElement("FLBM");
                                 x.InnerText = dictionary[SPXX.FLBM];
-                                newElem.AppendChild(x);
+                                qd.AppendChild(x);
 
                                 x = document.CreateElement("LSLVBS");
                                 x.InnerText = dictionary[SPXX.LSLVBS];
-                                newElem.AppendChild(x);
+                                qd.AppendChild(x);
 
                                 x = document.CreateElement("XSYH");
                                 x.InnerText = dictionary[SPXX.XSYH];
-                                newElem.AppendChild(x);
+                                qd.AppendChild(x);
 
                                 x = document.CreateElement("YHSM");
                                 x.InnerText = dictionary[SPXX.YHSM];
-                                newElem.AppendChild(x);
+                                qd.AppendChild(x);
                             }
 
                             // FPHXZ is required in every QD row; a missing key throws and the
                             // invoice becomes an empty string.
-                            XmlElement element = document.CreateElement("FPHXZ");
-                            element.InnerText = dictionary[SPXX.FPHXZ];
-                            newElem.AppendChild(element);
+                            XmlElement qdFphxz = document.CreateElement("FPHXZ");
+                            qdFphxz.InnerText = dictionary[SPXX.FPHXZ];
+                            qd.AppendChild(qdFphxz);
                         }
                     }
-                    // The result is a single Info element with no XML declaration, ready for
+                    // The result is a single Info qdFphxz with no XML declaration, ready for
                     // doService to concatenate into the fpxx wrapper.
                     returnStr = new System.Text.StringBuilder(document.InnerXml);
                 }
@@ -401,76 +401,76 @@ namespace core.Service.Biz
                     // is written empty instead of passing mw through DeMw.
                     log.Debug("bw");
                     XmlDocument document = new XmlDocument();
-                    XmlElement newChild = document.CreateElement("Info");
-                    document.AppendChild(newChild);
-                    XmlElement element2 = document.CreateElement("GFMC");
-                    element2.InnerText = fpxx.gfmc;
-                    newChild.AppendChild(element2);
-                    XmlElement element3 = document.CreateElement("GFSH");
-                    element3.InnerText = fpxx.gfsh;
-                    newChild.AppendChild(element3);
-                    XmlElement element4 = document.CreateElement("GFDZDH");
-                    element4.InnerText = fpxx.gfdzdh;
-                    newChild.AppendChild(element4);
-                    XmlElement element5 = document.CreateElement("GFYHZH");
-                    element5.InnerText = fpxx.gfyhzh;
-                    newChild.AppendChild(element5);
-                    XmlElement element6 = document.CreateElement("XFMC");
-                    element6.InnerText = fpxx.xfmc;
-                    newChild.AppendChild(element6);
-                    XmlElement element7 = document.CreateElement("XFSH");
-                    element7.InnerText = fpxx.xfsh;
-                    newChild.AppendChild(element7);
-                    XmlElement element8 = document.CreateElement("XFDZDH");
-                    element8.InnerText = fpxx.xfdzdh;
-                    newChild.AppendChild(element8);
-                    XmlElement element9 = document.CreateElement("XFYHZH");
-                    element9.InnerText = fpxx.xfyhzh;
-                    newChild.AppendChild(element9);
-                    XmlElement element10 = document.CreateElement("BZ");
+                    XmlElement info = document.CreateElement("Info");
+                    document.AppendChild(info);
+                    XmlElement gfmc = document.CreateElement("GFMC");
+                    gfmc.InnerText = fpxx.gfmc;
+                    info.AppendChild(gfmc);
+                    XmlElement gfsh = document.CreateElement("GFSH");
+                    gfsh.InnerText = fpxx.gfsh;
+                    info.AppendChild(gfsh);
+                    XmlElement gfdzdh = document.CreateElement("GFDZDH");
+                    gfdzdh.InnerText = fpxx.gfdzdh;
+                    info.AppendChild(gfdzdh);
+                    XmlElement gfyhzh = document.CreateElement("GFYHZH");
+                    gfyhzh.InnerText = fpxx.gfyhzh;
+                    info.AppendChild(gfyhzh);
+                    XmlElement xfmc = document.CreateElement("XFMC");
+                    xfmc.InnerText = fpxx.xfmc;
+                    info.AppendChild(xfmc);
+                    XmlElement xfsh = document.CreateElement("XFSH");
+                    xfsh.InnerText = fpxx.xfsh;
+                    info.AppendChild(xfsh);
+                    XmlElement xfdzdh = document.CreateElement("XFDZDH");
+                    xfdzdh.InnerText = fpxx.xfdzdh;
+                    info.AppendChild(xfdzdh);
+                    XmlElement xfyhzh = document.CreateElement("XFYHZH");
+                    xfyhzh.InnerText = fpxx.xfyhzh;
+                    info.AppendChild(xfyhzh);
+                    XmlElement bz = document.CreateElement("BZ");
                     // bz is Base64-decoded exactly as in the first layout; invalid content aborts
                     // this invoice to an empty string.
-                    element10.InnerText = ToolUtil.GetString(Convert.FromBase64String(fpxx.bz));
-                    newChild.AppendChild(element10);
-                    XmlElement element11 = document.CreateElement("KPR");
-                    element11.InnerText = fpxx.kpr;
-                    newChild.AppendChild(element11);
-                    XmlElement element12 = document.CreateElement("SKR");
-                    element12.InnerText = fpxx.skr;
-                    newChild.AppendChild(element12);
-                    XmlElement element13 = document.CreateElement("FHR");
-                    element13.InnerText = fpxx.fhr;
-                    newChild.AppendChild(element13);
-                    XmlElement element14 = document.CreateElement("KPSXH");
-                    element14.InnerText = fpxx.kpsxh;
-                    newChild.AppendChild(element14);
-                    XmlElement element15 = document.CreateElement("DZSYH");
-                    element15.InnerText = fpxx.dzsyh;
-                    newChild.AppendChild(element15);
-                    XmlElement element16 = document.CreateElement("QDBZ");
+                    bz.InnerText = ToolUtil.GetString(Convert.FromBase64String(fpxx.bz));
+                    info.AppendChild(bz);
+                    XmlElement kpr = document.CreateElement("KPR");
+                    kpr.InnerText = fpxx.kpr;
+                    info.AppendChild(kpr);
+                    XmlElement skr = document.CreateElement("SKR");
+                    skr.InnerText = fpxx.skr;
+                    info.AppendChild(skr);
+                    XmlElement fhr = document.CreateElement("FHR");
+                    fhr.InnerText = fpxx.fhr;
+                    info.AppendChild(fhr);
+                    XmlElement kpsxh = document.CreateElement("KPSXH");
+                    kpsxh.InnerText = fpxx.kpsxh;
+                    info.AppendChild(kpsxh);
+                    XmlElement dzsyh = document.CreateElement("DZSYH");
+                    dzsyh.InnerText = fpxx.dzsyh;
+                    info.AppendChild(dzsyh);
+                    XmlElement qdbz = document.CreateElement("QDBZ");
                     // As above, QDBZ depends only on whether Qdxx is null, and matches the QDS
                     // block emitted below.
-                    element16.InnerText = (fpxx.Qdxx == null) ? "0" : "1";
-                    newChild.AppendChild(element16);
-                    XmlElement element17 = document.CreateElement("BMBBBH");
-                    element17.InnerText = fpxx.bmbbbh;
-                    newChild.AppendChild(element17);
-                    XmlElement element18 = document.CreateElement("JE");
-                    element18.InnerText = fpxx.je;
-                    newChild.AppendChild(element18);
-                    XmlElement element19 = document.CreateElement("SE");
-                    element19.InnerText = fpxx.se;
-                    newChild.AppendChild(element19);
-                    XmlElement element20 = document.CreateElement("ZHSL");
-                    element20.InnerText = fpxx.sLv;
-                    newChild.AppendChild(element20);
-                    XmlElement element21 = document.CreateElement("sign");
-                    element21.InnerText = fpxx.sign;
-                    newChild.AppendChild(element21);
-                    XmlElement element22 = document.CreateElement("ZFBZ");
-                    element22.InnerText = fpxx.zfbz.ToString();
-                    newChild.AppendChild(element22);
-                    XmlElement element23 = document.CreateElement("ZFSJ");
+                    qdbz.InnerText = (fpxx.Qdxx == null) ? "0" : "1";
+                    info.AppendChild(qdbz);
+                    XmlElement bmbbbh = document.CreateElement("BMBBBH");
+                    bmbbbh.InnerText = fpxx.bmbbbh;
+                    info.AppendChild(bmbbbh);
+                    XmlElement je = document.CreateElement("JE");
+                    je.InnerText = fpxx.je;
+                    info.AppendChild(je);
+                    XmlElement se = document.CreateElement("SE");
+                    se.InnerText = fpxx.se;
+                    info.AppendChild(se);
+                    XmlElement zhsl = document.CreateElement("ZHSL");
+                    zhsl.InnerText = fpxx.sLv;
+                    info.AppendChild(zhsl);
+                    XmlElement sign = document.CreateElement("sign");
+                    sign.InnerText = fpxx.sign;
+                    info.AppendChild(sign);
+                    XmlElement zfbz = document.CreateElement("ZFBZ");
+                    zfbz.InnerText = fpxx.zfbz.ToString();
+                    info.AppendChild(zfbz);
+                    XmlElement zfsj = document.CreateElement("ZFSJ");
                     DateTime time;
                     // The same 14-digit timestamp rule applies; an unparsable zfsj leaves ZFSJ
                     // empty but present.
@@ -478,143 +478,143 @@ namespace core.Service.Biz
                     {
                         if (fpxx.fplx == Aisino.Fwkp.BusinessObject.FPLX.DZFP)
                         {
-                            element23.InnerText = time.ToString("yyyyMMddHHmmss");
+                            zfsj.InnerText = time.ToString("yyyyMMddHHmmss");
                         }
                         else
                         {
-                            element23.InnerText = time.ToString("yyyyMMddHHmmss");
+                            zfsj.InnerText = time.ToString("yyyyMMddHHmmss");
                         }
                     }
-                    newChild.AppendChild(element23);
-                    XmlElement element24 = document.CreateElement("MW");
-                    // MW is emitted as an empty element for this type, so consumers still find the
+                    info.AppendChild(zfsj);
+                    XmlElement mw = document.CreateElement("MW");
+                    // MW is emitted as an empty qdFphxz for this type, so consumers still find the
                     // tag in the usual position.
-                    element24.InnerText = "";
-                    newChild.AppendChild(element24);
-                    XmlElement element25 = document.CreateElement("JYM");
-                    element25.InnerText = fpxx.jym;
-                    newChild.AppendChild(element25);
-                    XmlElement element26 = document.CreateElement("FPDM");
-                    element26.InnerText = fpxx.fpdm;
-                    newChild.AppendChild(element26);
-                    XmlElement element27 = document.CreateElement("FPHM");
-                    element27.InnerText = fpxx.fphm;
-                    newChild.AppendChild(element27);
-                    XmlElement element28 = document.CreateElement("BSZT");
-                    element28.InnerText = fpxx.bszt.ToString();
-                    newChild.AppendChild(element28);
-                    XmlElement element29 = document.CreateElement("FPLXDM");
-                    element29.InnerText = ((int)fpxx.fplx).ToString();
-                    newChild.AppendChild(element29);
-                    XmlElement element30 = document.CreateElement("YFPDM");
-                    element30.InnerText = fpxx.blueFpdm.ToString();
-                    newChild.AppendChild(element30);
-                    XmlElement element31 = document.CreateElement("YFPHM");
-                    element31.InnerText = fpxx.blueFphm.ToString();
-                    newChild.AppendChild(element31);
-                    XmlElement element32 = document.CreateElement("JQBH");
-                    element32.InnerText = fpxx.jqbh.ToString();
-                    newChild.AppendChild(element32);
-                    XmlElement element33 = document.CreateElement("JMBBH");
-                    element33.InnerText = fpxx.jqbh.ToString();
-                    newChild.AppendChild(element33);
-                    XmlElement element34 = document.CreateElement("TSPZ");
-                    element34.InnerText = ((int)fpxx.zyfpLx).ToString();
-                    newChild.AppendChild(element34);
-                    XmlElement element35 = document.CreateElement("KPRQ");
+                    mw.InnerText = "";
+                    info.AppendChild(mw);
+                    XmlElement jym = document.CreateElement("JYM");
+                    jym.InnerText = fpxx.jym;
+                    info.AppendChild(jym);
+                    XmlElement fpdm = document.CreateElement("FPDM");
+                    fpdm.InnerText = fpxx.fpdm;
+                    info.AppendChild(fpdm);
+                    XmlElement fphm = document.CreateElement("FPHM");
+                    fphm.InnerText = fpxx.fphm;
+                    info.AppendChild(fphm);
+                    XmlElement bszt = document.CreateElement("BSZT");
+                    bszt.InnerText = fpxx.bszt.ToString();
+                    info.AppendChild(bszt);
+                    XmlElement fplxdm = document.CreateElement("FPLXDM");
+                    fplxdm.InnerText = ((int)fpxx.fplx).ToString();
+                    info.AppendChild(fplxdm);
+                    XmlElement yfpdm = document.CreateElement("YFPDM");
+                    yfpdm.InnerText = fpxx.blueFpdm.ToString();
+                    info.AppendChild(yfpdm);
+                    XmlElement yfphm = document.CreateElement("YFPHM");
+                    yfphm.InnerText = fpxx.blueFphm.ToString();
+                    info.AppendChild(yfphm);
+                    XmlElement jqbh = document.CreateElement("JQBH");
+                    jqbh.InnerText = fpxx.jqbh.ToString();
+                    info.AppendChild(jqbh);
+                    XmlElement jmbbh = document.CreateElement("JMBBH");
+                    jmbbh.InnerText = fpxx.jqbh.ToString();
+                    info.AppendChild(jmbbh);
+                    XmlElement tspz = document.CreateElement("TSPZ");
+                    tspz.InnerText = ((int)fpxx.zyfpLx).ToString();
+                    info.AppendChild(tspz);
+                    XmlElement kprq = document.CreateElement("KPRQ");
                     DateTime time2;
-                    // KPRQ is again appended after DYBZ, which keeps the element order the same as
+                    // KPRQ is again appended after DYBZ, which keeps the qdFphxz order the same as
                     // in the first layout.
                     if (DateTime.TryParse(fpxx.kprq, out time2))
                     {
                         if (fpxx.fplx == Aisino.Fwkp.BusinessObject.FPLX.DZFP)
                         {
-                            element35.InnerText = time2.ToString("yyyyMMddHHmmss");
+                            kprq.InnerText = time2.ToString("yyyyMMddHHmmss");
                         }
                         else
                         {
-                            element35.InnerText = time2.ToString("yyyyMMddHHmmss");
+                            kprq.InnerText = time2.ToString("yyyyMMddHHmmss");
                         }
                     }
-                    XmlElement element36 = document.CreateElement("DYBZ");
-                    element36.InnerText = fpxx.dybz ? "1" : "0";
-                    newChild.AppendChild(element36);
-                    newChild.AppendChild(element35);
-                    XmlElement element37 = document.CreateElement("MXS");
+                    XmlElement dybz = document.CreateElement("DYBZ");
+                    dybz.InnerText = fpxx.dybz ? "1" : "0";
+                    info.AppendChild(dybz);
+                    info.AppendChild(kprq);
+                    XmlElement mxs = document.CreateElement("MXS");
                     // The count attribute mirrors the number of MX rows written below.
-                    element37.SetAttribute("count", fpxx.Mxxx.Count.ToString());
-                    newChild.AppendChild(element37);
+                    mxs.SetAttribute("count", fpxx.Mxxx.Count.ToString());
+                    info.AppendChild(mxs);
                     if ((fpxx.Mxxx != null) && (fpxx.Mxxx.Count > 0))
                     {
                         foreach (Dictionary<SPXX, string> dictionary in fpxx.Mxxx)
                         {
-                            XmlElement newElem = document.CreateElement("MX");
-                            element37.AppendChild(newElem);
+                            XmlElement mx = document.CreateElement("MX");
+                            mxs.AppendChild(mx);
 
-                            XmlElement element1 = document.CreateElement("SPMC");
-                            element1.InnerText = dictionary[SPXX.SPMC];
-                            newElem.AppendChild(element1);
+                            XmlElement mxSpmc = document.CreateElement("SPMC");
+                            mxSpmc.InnerText = dictionary[SPXX.SPMC];
+                            mx.AppendChild(mxSpmc);
 
-                            XmlElement element3_1 = document.CreateElement("GGXH");
-                            element3_1.InnerText = dictionary[SPXX.GGXH];
-                            newElem.AppendChild(element3_1);
+                            XmlElement mxGgxh = document.CreateElement("GGXH");
+                            mxGgxh.InnerText = dictionary[SPXX.GGXH];
+                            mx.AppendChild(mxGgxh);
 
-                            XmlElement element4_1 = document.CreateElement("JLDW");
-                            element4_1.InnerText = dictionary[SPXX.JLDW];
-                            newElem.AppendChild(element4_1);
+                            XmlElement mxJldw = document.CreateElement("JLDW");
+                            mxJldw.InnerText = dictionary[SPXX.JLDW];
+                            mx.AppendChild(mxJldw);
 
-                            XmlElement element5_1 = document.CreateElement("SL");
-                            element5_1.InnerText = dictionary[SPXX.SL];
-                            newElem.AppendChild(element5_1);
+                            XmlElement mxSl = document.CreateElement("SL");
+                            mxSl.InnerText = dictionary[SPXX.SL];
+                            mx.AppendChild(mxSl);
 
-                            XmlElement element6_1 = document.CreateElement("JE");
-                            element6_1.InnerText = dictionary[SPXX.JE];
-                            newElem.AppendChild(element6_1);
+                            XmlElement mxJe = document.CreateElement("JE");
+                            mxJe.InnerText = dictionary[SPXX.JE];
+                            mx.AppendChild(mxJe);
 
-                            XmlElement element7_1;
+                            XmlElement mxDj;
                             // DJ is derived here the same way: |JE| / |SL| when SL is non-empty.
-                            if (!string.IsNullOrEmpty(element5_1.InnerText))
+                            if (!string.IsNullOrEmpty(mxSl.InnerText))
                             {
-                                double d = Math.Abs(double.Parse(element6_1.InnerText)) / Math.Abs(double.Parse(element5_1.InnerText));
-                                element7_1 = document.CreateElement("DJ");
+                                double d = Math.Abs(double.Parse(mxJe.InnerText)) / Math.Abs(double.Parse(mxSl.InnerText));
+                                mxDj = document.CreateElement("DJ");
 
-                                element7_1.InnerText = d.ToString();
-                                newElem.AppendChild(element7_1);
+                                mxDj.InnerText = d.ToString();
+                                mx.AppendChild(mxDj);
                             }
 
-                            XmlElement element7_2 = document.CreateElement("HSJBZ");
-                            element7_2.InnerText = "0";
-                            newElem.AppendChild(element7_2);
-                            XmlElement element8_1 = document.CreateElement("FPHXZ");
-                            element8_1.InnerText = dictionary[SPXX.FPHXZ];
-                            newElem.AppendChild(element8_1);
+                            XmlElement mxHsjbz = document.CreateElement("HSJBZ");
+                            mxHsjbz.InnerText = "0";
+                            mx.AppendChild(mxHsjbz);
+                            XmlElement mxFphxz = document.CreateElement("FPHXZ");
+                            mxFphxz.InnerText = dictionary[SPXX.FPHXZ];
+                            mx.AppendChild(mxFphxz);
 
-                            XmlElement element8_2 = document.CreateElement("SLV");
-                            element8_2.InnerText = dictionary[SPXX.SLV];
-                            newElem.AppendChild(element8_2);
+                            XmlElement mxSlv = document.CreateElement("SLV");
+                            mxSlv.InnerText = dictionary[SPXX.SLV];
+                            mx.AppendChild(mxSlv);
 
-                            XmlElement element9_1 = document.CreateElement("SE");
-                            element9_1.InnerText = dictionary[SPXX.SE];
-                            newElem.AppendChild(element9_1);
-                            XmlElement element10_1 = document.CreateElement("SPBH");
-                            element10_1.InnerText = dictionary[SPXX.SPBH];
-                            newElem.AppendChild(element10_1);
+                            XmlElement mxSe = document.CreateElement("SE");
+                            mxSe.InnerText = dictionary[SPXX.SE];
+                            mx.AppendChild(mxSe);
+                            XmlElement mxSpbh = document.CreateElement("SPBH");
+                            mxSpbh.InnerText = dictionary[SPXX.SPBH];
+                            mx.AppendChild(mxSpbh);
                             // The same FLBM-gated group as in the first layout; all four keys must
                             // exist together.
                             if (dictionary.ContainsKey(SPXX.FLBM))
                             {
-                                XmlElement element10_2 = document.CreateElement("FLBM");
-                                element10_2.InnerText = dictionary[SPXX.FLBM];
-                                newElem.AppendChild(element10_2);
-                                XmlElement element10_3 = document.CreateElement("LSLVBS");
-                                element10_3.InnerText = dictionary[SPXX.LSLVBS];
-                                newElem.AppendChild(element10_3);
-                                XmlElement element10_4 = document.CreateElement("XSYH");
-                                element10_4.InnerText = dictionary[SPXX.XSYH];
-                                newElem.AppendChild(element10_4);
-                                XmlElement element10_5 = document.CreateElement("YHSM");
-                                element10_5.InnerText = dictionary[SPXX.YHSM];
-                                newElem.AppendChild(element10_5);
+                                XmlElement mxFlbm = document.CreateElement("FLBM");
+                                mxFlbm.InnerText = dictionary[SPXX.FLBM];
+                                mx.AppendChild(mxFlbm);
+                                XmlElement mxLslvbs = document.CreateElement("LSLVBS");
+                                mxLslvbs.InnerText = dictionary[SPXX.LSLVBS];
+                                mx.AppendChild(mxLslvbs);
+                                XmlElement mxXsyh = document.CreateElement("XSYH");
+                                mxXsyh.InnerText = dictionary[SPXX.XSYH];
+                                mx.AppendChild(mxXsyh);
+                                XmlElement mxYhsm = document.CreateElement("YHSM");
+                                mxYhsm.InnerText = dictionary[SPXX.YHSM];
+                                mx.AppendChild(mxYhsm);
                             }
                         }
                     }
@@ -622,84 +622,84 @@ namespace core.Service.Biz
                     // appearing only with FLBM.
                     if (fpxx.Qdxx != null)
                     {
-                        XmlElement element11_1;
-                        XmlElement element12_1;
-                        XmlElement element13_1;
-                        XmlElement element14_1;
-                        XmlElement element15_1;
-                        XmlElement element16_1;
-                        XmlElement element17_1;
+                        XmlElement qdGgxh;
+                        XmlElement qdJldw;
+                        XmlElement qdSl;
+                        XmlElement qdJe;
+                        XmlElement qdSlv;
+                        XmlElement qdSe;
+                        XmlElement qdHsjbz;
                         log.Debug("有清单" + fpxx.Qdxx.Count);
-                        XmlElement element18_1 = document.CreateElement("QDS");
-                        element18_1.SetAttribute("count", fpxx.Qdxx.Count.ToString());
-                        newChild.AppendChild(element18_1);
+                        XmlElement qds = document.CreateElement("QDS");
+                        qds.SetAttribute("count", fpxx.Qdxx.Count.ToString());
+                        info.AppendChild(qds);
                         foreach (Dictionary<SPXX, string> dictionary in fpxx.Qdxx)
                         {
-                            XmlElement newElem = document.CreateElement("QD");
-                            element18_1.AppendChild(newElem);
-                            XmlElement element_1 = document.CreateElement("SPMC");
-                            element_1.InnerText = dictionary[SPXX.SPMC];
-                            newElem.AppendChild(element_1);
-                            element11_1 = document.CreateElement("GGXH");
-                            element11_1.InnerText = dictionary[SPXX.GGXH];
-                            newElem.AppendChild(element11_1);
-                            element12_1 = document.CreateElement("JLDW");
-                            element12_1.InnerText = dictionary[SPXX.JLDW];
-                            newElem.AppendChild(element12_1);
-                            element13_1 = document.CreateElement("SL");
-                            element13_1.InnerText = dictionary[SPXX.SL];
-                            newElem.AppendChild(element13_1);
-                            element14_1 = document.CreateElement("JE");
-                            element14_1.InnerText = dictionary[SPXX.JE];
-                            newElem.AppendChild(element14_1);
-                            XmlElement element15_2;
+                            XmlElement qd = document.CreateElement("QD");
+                            qds.AppendChild(qd);
+                            XmlElement qdSpmc = document.CreateElement("SPMC");
+                            qdSpmc.InnerText = dictionary[SPXX.SPMC];
+                            qd.AppendChild(qdSpmc);
+                            qdGgxh = document.CreateElement("GGXH");
+                            qdGgxh.InnerText = dictionary[SPXX.GGXH];
+                            qd.AppendChild(qdGgxh);
+                            qdJldw = document.CreateElement("JLDW");
+                            qdJldw.InnerText = dictionary[SPXX.JLDW];
+                            qd.AppendChild(qdJldw);
+                            qdSl = document.CreateElement("SL");
+                            qdSl.InnerText = dictionary[SPXX.SL];
+                            qd.AppendChild(qdSl);
+                            qdJe = document.CreateElement("JE");
+                            qdJe.InnerText = dictionary[SPXX.JE];
+                            qd.AppendChild(qdJe);
+                            XmlElement qdDj;
                             // The unit price for QD rows is computed the same way as for MX rows.
-                            if (!string.IsNullOrEmpty(element13_1.InnerText))
+                            if (!string.IsNullOrEmpty(qdSl.InnerText))
                             {
-                                double d = Math.Abs(double.Parse(element14_1.InnerText)) / Math.Abs(double.Parse(element13_1.InnerText));
-                                element15_2 = document.CreateElement("DJ");
+                                double d = Math.Abs(double.Parse(qdJe.InnerText)) / Math.Abs(double.Parse(qdSl.InnerText));
+                                qdDj = document.CreateElement("DJ");
 
-                                element15_2.InnerText = d.ToString();
-                                newElem.AppendChild(element15_2);
+                                qdDj.InnerText = d.ToString();
+                                qd.AppendChild(qdDj);
                             }
-                            element15_1 = document.CreateElement("SLV");
-                            element15_1.InnerText = dictionary[SPXX.SLV];
-                            newElem.AppendChild(element15_1);
-                            element16_1 = document.CreateElement("SE");
-                            element16_1.InnerText = dictionary[SPXX.SE];
-                            newElem.AppendChild(element16_1);
-                            element17_1 = document.CreateElement("HSJBZ");
-                            element17_1.InnerText = "0";
-                            newElem.AppendChild(element17_1);
+                            qdSlv = document.CreateElement("SLV");
+                            qdSlv.InnerText = dictionary[SPXX.SLV];
+                            qd.AppendChild(qdSlv);
+                            qdSe = document.CreateElement("SE");
+                            qdSe.InnerText = dictionary[SPXX.SE];
+                            qd.AppendChild(qdSe);
+                            qdHsjbz = document.CreateElement("HSJBZ");
+                            qdHsjbz.InnerText = "0";
+                            qd.AppendChild(qdHsjbz);
                             if (dictionary.ContainsKey(SPXX.FLBM))
                             {
                                 XmlElement x = document.CreateElement("SPBH");
                                 x.InnerText = dictionary[SPXX.SPBH];
-                                newElem.AppendChild(x);
+                                qd.AppendChild(x);
 
                                 x = document.CreateElement("FLBM");
                                 x.InnerText = dictionary[SPXX.FLBM];
-                                newElem.AppendChild(x);
+                                qd.AppendChild(x);
 
                                 x = document.CreateElement("LSLVBS");
                                 x.InnerText = dictionary[SPXX.LSLVBS];
-                                newElem.AppendChild(x);
+                                qd.AppendChild(x);
 
                                 x = document.CreateElement("XSYH");
                                 x.InnerText = dictionary[SPXX.XSYH];
-                                newElem.AppendChild(x);
+                                qd.AppendChild(x);
 
                                 x = document.CreateElement("YHSM");
                                 x.InnerText = dictionary[SPXX.YHSM];
-                                newElem.AppendChild(x);
+                                qd.AppendChild(x);
                             }
 
-                            XmlElement element = document.CreateElement("FPHXZ");
-                            element.InnerText = dictionary[SPXX.FPHXZ];
-                            newElem.AppendChild(element);
+                            XmlElement qdFphxz = document.CreateElement("FPHXZ");
+                            qdFphxz.InnerText = dictionary[SPXX.FPHXZ];
+                            qd.AppendChild(qdFphxz);
                         }
                     }
-                    // The serialized Info element for this type, with no declaration.
+                    // The serialized Info qdFphxz for this type, with no declaration.
                     returnStr = new System.Text.StringBuilder(document.InnerXml);
                 }
                 else if (fpxx.fplx == Aisino.Fwkp.BusinessObject.FPLX.HYSLDZYFP)
@@ -709,98 +709,98 @@ namespace core.Service.Biz
                     // no QDBZ, no QDS block, no DJ and no MW.
                     log.Debug("HYFP");
                     XmlDocument document = new XmlDocument();
-                    XmlElement newChild = document.CreateElement("Info");
-                    document.AppendChild(newChild);
-                    XmlElement element2 = document.CreateElement("CYRMC");
-                    element2.InnerText = fpxx.cyrmc;
-                    newChild.AppendChild(element2);
-                    XmlElement element3 = document.CreateElement("CYRNSRSBH");
-                    element3.InnerText = fpxx.cyrnsrsbh;
-                    newChild.AppendChild(element3);
-                    XmlElement element4 = document.CreateElement("SPFMC");
-                    element4.InnerText = fpxx.spfmc;
-                    newChild.AppendChild(element4);
-                    XmlElement element5 = document.CreateElement("SPFNSRSBH");
-                    element5.InnerText = fpxx.spfnsrsbh;
-                    newChild.AppendChild(element5);
-                    XmlElement element6 = document.CreateElement("SHRMC");
-                    element6.InnerText = fpxx.shrmc;
-                    newChild.AppendChild(element6);
-                    XmlElement element7 = document.CreateElement("SHRNSRSBH");
-                    element7.InnerText = fpxx.shrnsrsbh;
-                    newChild.AppendChild(element7);
-                    XmlElement element8 = document.CreateElement("FHRMC");
-                    element8.InnerText = fpxx.fhrmc;
-                    newChild.AppendChild(element8);
-                    XmlElement element9 = document.CreateElement("FHRNSRSBH");
-                    element9.InnerText = fpxx.fhrnsrsbh;
-                    newChild.AppendChild(element9);
-                    XmlElement element10 = document.CreateElement("QYD");
-                    element10.InnerText = fpxx.qyd;
-                    newChild.AppendChild(element10);
-                    XmlElement element11 = document.CreateElement("YSHWXX");
+                    XmlElement info = document.CreateElement("Info");
+                    document.AppendChild(info);
+                    XmlElement cyrmc = document.CreateElement("CYRMC");
+                    cyrmc.InnerText = fpxx.cyrmc;
+                    info.AppendChild(cyrmc);
+                    XmlElement cyrnsrsbh = document.CreateElement("CYRNSRSBH");
+                    cyrnsrsbh.InnerText = fpxx.cyrnsrsbh;
+                    info.AppendChild(cyrnsrsbh);
+                    XmlElement spfmc = document.CreateElement("SPFMC");
+                    spfmc.InnerText = fpxx.spfmc;
+                    info.AppendChild(spfmc);
+                    XmlElement spfnsrsbh = document.CreateElement("SPFNSRSBH");
+                    spfnsrsbh.InnerText = fpxx.spfnsrsbh;
+                    info.AppendChild(spfnsrsbh);
+                    XmlElement shrmc = document.CreateElement("SHRMC");
+                    shrmc.InnerText = fpxx.shrmc;
+                    info.AppendChild(shrmc);
+                    XmlElement shrnsrsbh = document.CreateElement("SHRNSRSBH");
+                    shrnsrsbh.InnerText = fpxx.shrnsrsbh;
+                    info.AppendChild(shrnsrsbh);
+                    XmlElement fhrmc = document.CreateElement("FHRMC");
+                    fhrmc.InnerText = fpxx.fhrmc;
+                    info.AppendChild(fhrmc);
+                    XmlElement fhrnsrsbh = document.CreateElement("FHRNSRSBH");
+                    fhrnsrsbh.InnerText = fpxx.fhrnsrsbh;
+                    info.AppendChild(fhrnsrsbh);
+                    XmlElement qyd = document.CreateElement("QYD");
+                    qyd.InnerText = fpxx.qyd;
+                    info.AppendChild(qyd);
+                    XmlElement yshwxx = document.CreateElement("YSHWXX");
                     // Like bz, yshwxx is stored as Base64 and decoded through ToolUtil.GetString.
                     // Either field being invalid drops the whole invoice to an empty string.
-                    element11.InnerText = ToolUtil.GetString(Convert.FromBase64String(fpxx.yshwxx));
-                    newChild.AppendChild(element11);
-                    XmlElement element12 = document.CreateElement("BZ");
-                    element12.InnerText = ToolUtil.GetString(Convert.FromBase64String(fpxx.bz));
-                    newChild.AppendChild(element12);
-                    XmlElement element13 = document.CreateElement("KPR");
-                    element13.InnerText = fpxx.kpr;
-                    newChild.AppendChild(element13);
-                    XmlElement element14 = document.CreateElement("SKR");
-                    element14.InnerText = fpxx.skr;
-                    newChild.AppendChild(element14);
-                    XmlElement element15 = document.CreateElement("FHR");
-                    element15.InnerText = fpxx.fhr;
-                    newChild.AppendChild(element15);
-                    XmlElement element16 = document.CreateElement("KPSXH");
-                    element16.InnerText = fpxx.kpsxh;
-                    newChild.AppendChild(element16);
-                    XmlElement element17 = document.CreateElement("DZSYH");
-                    element17.InnerText = fpxx.dzsyh;
-                    newChild.AppendChild(element17);
-                    XmlElement element18 = document.CreateElement("CZCH");
-                    element18.InnerText = fpxx.czch;
-                    newChild.AppendChild(element18);
-                    XmlElement element19 = document.CreateElement("CCDW");
-                    element19.InnerText = fpxx.ccdw;
-                    newChild.AppendChild(element19);
-                    XmlElement element20 = document.CreateElement("SWJGMC");
-                    element20.InnerText = fpxx.zgswjgmc;
-                    newChild.AppendChild(element20);
-                    XmlElement element21 = document.CreateElement("SWJGDM");
-                    element21.InnerText = fpxx.zgswjgdm;
-                    newChild.AppendChild(element21);
-                    XmlElement element22 = document.CreateElement("ZFBZ");
-                    element22.InnerText = fpxx.zfbz.ToString();
-                    newChild.AppendChild(element22);
-                    XmlElement element23 = document.CreateElement("ZFSJ");
+                    yshwxx.InnerText = ToolUtil.GetString(Convert.FromBase64String(fpxx.yshwxx));
+                    info.AppendChild(yshwxx);
+                    XmlElement bz = document.CreateElement("BZ");
+                    bz.InnerText = ToolUtil.GetString(Convert.FromBase64String(fpxx.bz));
+                    info.AppendChild(bz);
+                    XmlElement kpr = document.CreateElement("KPR");
+                    kpr.InnerText = fpxx.kpr;
+                    info.AppendChild(kpr);
+                    XmlElement skr = document.CreateElement("SKR");
+                    skr.InnerText = fpxx.skr;
+                    info.AppendChild(skr);
+                    XmlElement fhr = document.CreateElement("FHR");
+                    fhr.InnerText = fpxx.fhr;
+                    info.AppendChild(fhr);
+                    XmlElement kpsxh = document.CreateElement("KPSXH");
+                    kpsxh.InnerText = fpxx.kpsxh;
+                    info.AppendChild(kpsxh);
+                    XmlElement dzsyh = document.CreateElement("DZSYH");
+                    dzsyh.InnerText = fpxx.dzsyh;
+                    info.AppendChild(dzsyh);
+                    XmlElement czch = document.CreateElement("CZCH");
+                    czch.InnerText = fpxx.czch;
+                    info.AppendChild(czch);
+                    XmlElement ccdw = document.CreateElement("CCDW");
+                    ccdw.InnerText = fpxx.ccdw;
+                    info.AppendChild(ccdw);
+                    XmlElement swjgmc = document.CreateElement("SWJGMC");
+                    swjgmc.InnerText = fpxx.zgswjgmc;
+                    info.AppendChild(swjgmc);
+                    XmlElement swjgdm = document.CreateElement("SWJGDM");
+                    swjgdm.InnerText = fpxx.zgswjgdm;
+                    info.AppendChild(swjgdm);
+                    XmlElement zfbz = document.CreateElement("ZFBZ");
+                    zfbz.InnerText = fpxx.zfbz.ToString();
+                    info.AppendChild(zfbz);
+                    XmlElement zfsj = document.CreateElement("ZFSJ");
                     DateTime time;
                     // ZFSJ uses the 14-digit format on success and stays empty otherwise.
                     if (DateTime.TryParse(fpxx.zfsj, out time))
                     {
                         if (fpxx.fplx == Aisino.Fwkp.BusinessObject.FPLX.DZFP)
                         {
-                            element23.InnerText = time.ToString("yyyyMMddHHmmss");
+                            zfsj.InnerText = time.ToString("yyyyMMddHHmmss");
                         }
                         else
                         {
-                            element23.InnerText = time.ToString("yyyyMMddHHmmss");
+                            zfsj.InnerText = time.ToString("yyyyMMddHHmmss");
                         }
                     }
-                    newChild.AppendChild(element23);
-                    XmlElement element24 = document.CreateElement("BMBBBH");
-                    element24.InnerText = fpxx.bmbbbh;
-                    newChild.AppendChild(element24);
-                    XmlElement element25 = document.CreateElement("YFPDM");
-                    element25.InnerText = fpxx.blueFpdm.ToString();
-                    newChild.AppendChild(element25);
-                    XmlElement element26 = document.CreateElement("YFPHM");
-                    element26.InnerText = fpxx.blueFphm.ToString();
-                    newChild.AppendChild(element26);
-                    XmlElement element27 = document.CreateElement("KPRQ");
+                    info.AppendChild(zfsj);
+                    XmlElement bmbbbh = document.CreateElement("BMBBBH");
+                    bmbbbh.InnerText = fpxx.bmbbbh;
+                    info.AppendChild(bmbbbh);
+                    XmlElement yfpdm = document.CreateElement("YFPDM");
+                    yfpdm.InnerText = fpxx.blueFpdm.ToString();
+                    info.AppendChild(yfpdm);
+                    XmlElement yfphm = document.CreateElement("YFPHM");
+                    yfphm.InnerText = fpxx.blueFphm.ToString();
+                    info.AppendChild(yfphm);
+                    XmlElement kprq = document.CreateElement("KPRQ");
                     DateTime time2;
                     // In this layout KPRQ is appended right after it is filled, so it comes after
                     // YFPHM and before MXS.
@@ -808,49 +808,49 @@ namespace core.Service.Biz
                     {
                         if (fpxx.fplx == Aisino.Fwkp.BusinessObject.FPLX.DZFP)
                         {
-                            element27.InnerText = time2.ToString("yyyyMMddHHmmss");
+                            kprq.InnerText = time2.ToString("yyyyMMddHHmmss");
                         }
                         else
                         {
-                            element27.InnerText = time2.ToString("yyyyMMddHHmmss");
+                            kprq.InnerText = time2.ToString("yyyyMMddHHmmss");
                         }
                     }
-                    newChild.AppendChild(element27);
-                    XmlElement element28 = document.CreateElement("MXS");
+                    info.AppendChild(kprq);
+                    XmlElement mxs = document.CreateElement("MXS");
                     // The count attribute equals the size of Mxxx, and MX rows follow.
-                    element28.SetAttribute("count", fpxx.Mxxx.Count.ToString());
-                    newChild.AppendChild(element28);
+                    mxs.SetAttribute("count", fpxx.Mxxx.Count.ToString());
+                    info.AppendChild(mxs);
                     if ((fpxx.Mxxx != null) && (fpxx.Mxxx.Count > 0))
                     {
                         foreach (Dictionary<SPXX, string> dictionary in fpxx.Mxxx)
                         {
-                            XmlElement newElem = document.CreateElement("MX");
-                            element28.AppendChild(newElem);
+                            XmlElement mx = document.CreateElement("MX");
+                            mxs.AppendChild(mx);
 
                             // HYSLDZYFP rows carry only SPMC and JE, plus the FLBM group. Keys
                             // such as SL or SLV are not read, so their absence does no harm here.
-                            XmlElement element1 = document.CreateElement("SPMC");
-                            element1.InnerText = dictionary[SPXX.SPMC];
-                            newElem.AppendChild(element1);
+                            XmlElement mxSpmc = document.CreateElement("SPMC");
+                            mxSpmc.InnerText = dictionary[SPXX.SPMC];
+                            mx.AppendChild(mxSpmc);
 
-                            XmlElement element6_1 = document.CreateElement("JE");
-                            element6_1.InnerText = dictionary[SPXX.JE];
-                            newElem.AppendChild(element6_1);
+                            XmlElement mxJe = document.CreateElement("JE");
+                            mxJe.InnerText = dictionary[SPXX.JE];
+                            mx.AppendChild(mxJe);
                             // When FLBM is present, LSLVBS, XSYH and YHSM are required as well.
                             if (dictionary.ContainsKey(SPXX.FLBM))
                             {
-                                XmlElement element10_2 = document.CreateElement("FLBM");
-                                element10_2.InnerText = dictionary[SPXX.FLBM];
-                                newElem.AppendChild(element10_2);
-                                XmlElement element10_3 = document.CreateElement("LSLVBS");
-                                element10_3.InnerText = dictionary[SPXX.LSLVBS];
-                                newElem.AppendChild(element10_3);
-                                XmlElement element10_4 = document.CreateElement("XSYH");
-                                element10_4.InnerText = dictionary[SPXX.XSYH];
-                                newElem.AppendChild(element10_4);
-                                XmlElement element10_5 = document.CreateElement("YHSM");
-                                element10_5.InnerText = dictionary[SPXX.YHSM];
-                                newElem.AppendChild(element10_5);
+                                XmlElement mxFlbm = document.CreateElement("FLBM");
+                                mxFlbm.InnerText = dictionary[SPXX.FLBM];
+                                mx.AppendChild(mxFlbm);
+                                XmlElement mxLslvbs = document.CreateElement("LSLVBS");
+                                mxLslvbs.InnerText = dictionary[SPXX.LSLVBS];
+                                mx.AppendChild(mxLslvbs);
+                                XmlElement mxXsyh = document.CreateElement("XSYH");
+                                mxXsyh.InnerText = dictionary[SPXX.XSYH];
+                                mx.AppendChild(mxXsyh);
+                                XmlElement mxYhsm = document.CreateElement("YHSM");
+                                mxYhsm.InnerText = dictionary[SPXX.YHSM];
+                                mx.AppendChild(mxYhsm);
                             }
                         }
                     }
@@ -862,181 +862,181 @@ namespace core.Service.Biz
                     // no line items to iterate.
                     log.Debug("JDCFP。。。。。");
                     XmlDocument document = new XmlDocument();
-                    XmlElement newChild = document.CreateElement("Info");
+                    XmlElement info = document.CreateElement("Info");
                     // This is the only layout whose root Info carries an attribute: fpitem with
                     // the value "1".
-                    newChild.SetAttribute("fpitem", "1");
-                    document.AppendChild(newChild);
-                    XmlElement element2 = document.CreateElement("GFMC");
-                    element2.InnerText = fpxx.gfmc;
-                    newChild.AppendChild(element2);
-                    XmlElement element3 = document.CreateElement("GFSH");
-                    element3.InnerText = fpxx.gfsh;
-                    newChild.AppendChild(element3);
-                    XmlElement element4 = document.CreateElement("CLLX");
-                    element4.InnerText = fpxx.cllx;
-                    newChild.AppendChild(element4);
-                    XmlElement element5 = document.CreateElement("CPXH");
-                    element5.InnerText = fpxx.cpxh;
-                    newChild.AppendChild(element5);
-                    XmlElement element6 = document.CreateElement("CD");
-                    element6.InnerText = fpxx.cd;
-                    newChild.AppendChild(element6);
-                    XmlElement element7 = document.CreateElement("HGZH");
-                    element7.InnerText = fpxx.hgzh;
-                    newChild.AppendChild(element7);
-                    XmlElement element8 = document.CreateElement("JKZMSH");
-                    element8.InnerText = fpxx.jkzmsh;
-                    newChild.AppendChild(element8);
-                    XmlElement element9 = document.CreateElement("SJDH");
-                    element9.InnerText = fpxx.sjdh;
-                    newChild.AppendChild(element9);
-                    XmlElement element10 = document.CreateElement("FDJHM");
-                    element10.InnerText = fpxx.fdjhm;
-                    newChild.AppendChild(element10);
-                    XmlElement element11 = document.CreateElement("CLSBDH");
-                    element11.InnerText = fpxx.clsbdh;
-                    newChild.AppendChild(element11);
-                    XmlElement element12 = document.CreateElement("SCCJMC");
-                    element12.InnerText = fpxx.sccjmc;
-                    newChild.AppendChild(element12);
-                    XmlElement element13 = document.CreateElement("XFMC");
-                    element13.InnerText = fpxx.xfmc;
-                    newChild.AppendChild(element13);
-                    XmlElement element14 = document.CreateElement("XFDH");
-                    element14.InnerText = fpxx.xfdh;
-                    newChild.AppendChild(element14);
-                    XmlElement element15 = document.CreateElement("XFSH");
-                    element15.InnerText = fpxx.xfsh;
-                    newChild.AppendChild(element15);
-                    XmlElement element16 = document.CreateElement("XFZH");
-                    element16.InnerText = fpxx.xfzh;
-                    newChild.AppendChild(element16);
-                    XmlElement element17 = document.CreateElement("XFDZ");
-                    element17.InnerText = fpxx.xfdz;
-                    newChild.AppendChild(element17);
-                    XmlElement element18 = document.CreateElement("XFYH");
-                    element18.InnerText = fpxx.xfyh;
-                    newChild.AppendChild(element18);
-                    XmlElement element19 = document.CreateElement("SWJGMC");
-                    element19.InnerText = fpxx.zgswjgmc;
-                    newChild.AppendChild(element19);
-                    XmlElement element20 = document.CreateElement("SWJGDM");
-                    element20.InnerText = fpxx.zgswjgdm;
-                    newChild.AppendChild(element20);
-                    XmlElement element21 = document.CreateElement("BSZT");
-                    element21.InnerText = fpxx.bszt.ToString();
-                    newChild.AppendChild(element21);
-                    XmlElement element22 = document.CreateElement("KPSXH");
-                    element22.InnerText = fpxx.kpsxh;
-                    newChild.AppendChild(element22);
-                    XmlElement element23 = document.CreateElement("DZSYH");
-                    element23.InnerText = fpxx.dzsyh;
-                    newChild.AppendChild(element23);
-                    XmlElement element24 = document.CreateElement("REDNUM");
+                    info.SetAttribute("fpitem", "1");
+                    document.AppendChild(info);
+                    XmlElement gfmc = document.CreateElement("GFMC");
+                    gfmc.InnerText = fpxx.gfmc;
+                    info.AppendChild(gfmc);
+                    XmlElement gfsh = document.CreateElement("GFSH");
+                    gfsh.InnerText = fpxx.gfsh;
+                    info.AppendChild(gfsh);
+                    XmlElement cllx = document.CreateElement("CLLX");
+                    cllx.InnerText = fpxx.cllx;
+                    info.AppendChild(cllx);
+                    XmlElement cpxh = document.CreateElement("CPXH");
+                    cpxh.InnerText = fpxx.cpxh;
+                    info.AppendChild(cpxh);
+                    XmlElement cd = document.CreateElement("CD");
+                    cd.InnerText = fpxx.cd;
+                    info.AppendChild(cd);
+                    XmlElement hgzh = document.CreateElement("HGZH");
+                    hgzh.InnerText = fpxx.hgzh;
+                    info.AppendChild(hgzh);
+                    XmlElement jkzmsh = document.CreateElement("JKZMSH");
+                    jkzmsh.InnerText = fpxx.jkzmsh;
+                    info.AppendChild(jkzmsh);
+                    XmlElement sjdh = document.CreateElement("SJDH");
+                    sjdh.InnerText = fpxx.sjdh;
+                    info.AppendChild(sjdh);
+                    XmlElement fdjhm = document.CreateElement("FDJHM");
+                    fdjhm.InnerText = fpxx.fdjhm;
+                    info.AppendChild(fdjhm);
+                    XmlElement clsbdh = document.CreateElement("CLSBDH");
+                    clsbdh.InnerText = fpxx.clsbdh;
+                    info.AppendChild(clsbdh);
+                    XmlElement sccjmc = document.CreateElement("SCCJMC");
+                    sccjmc.InnerText = fpxx.sccjmc;
+                    info.AppendChild(sccjmc);
+                    XmlElement xfmc = document.CreateElement("XFMC");
+                    xfmc.InnerText = fpxx.xfmc;
+                    info.AppendChild(xfmc);
+                    XmlElement xfdh = document.CreateElement("XFDH");
+                    xfdh.InnerText = fpxx.xfdh;
+                    info.AppendChild(xfdh);
+                    XmlElement xfsh = document.CreateElement("XFSH");
+                    xfsh.InnerText = fpxx.xfsh;
+                    info.AppendChild(xfsh);
+                    XmlElement xfzh = document.CreateElement("XFZH");
+                    xfzh.InnerText = fpxx.xfzh;
+                    info.AppendChild(xfzh);
+                    XmlElement xfdz = document.CreateElement("XFDZ");
+                    xfdz.InnerText = fpxx.xfdz;
+                    info.AppendChild(xfdz);
+                    XmlElement xfyh = document.CreateElement("XFYH");
+                    xfyh.InnerText = fpxx.xfyh;
+                    info.AppendChild(xfyh);
+                    XmlElement swjgmc = document.CreateElement("SWJGMC");
+                    swjgmc.InnerText = fpxx.zgswjgmc;
+                    info.AppendChild(swjgmc);
+                    XmlElement swjgdm = document.CreateElement("SWJGDM");
+                    swjgdm.InnerText = fpxx.zgswjgdm;
+                    info.AppendChild(swjgdm);
+                    XmlElement bszt = document.CreateElement("BSZT");
+                    bszt.InnerText = fpxx.bszt.ToString();
+                    info.AppendChild(bszt);
+                    XmlElement kpsxh = document.CreateElement("KPSXH");
+                    kpsxh.InnerText = fpxx.kpsxh;
+                    info.AppendChild(kpsxh);
+                    XmlElement dzsyh = document.CreateElement("DZSYH");
+                    dzsyh.InnerText = fpxx.dzsyh;
+                    info.AppendChild(dzsyh);
+                    XmlElement rednum = document.CreateElement("REDNUM");
                     // REDNUM appears only in this layout and is copied straight from redNum.
-                    element24.InnerText = fpxx.redNum;
-                    newChild.AppendChild(element24);
-                    XmlElement element25 = document.CreateElement("KPR");
-                    element25.InnerText = fpxx.kpr;
-                    newChild.AppendChild(element25);
-                    XmlElement element26 = document.CreateElement("FHR");
-                    element26.InnerText = fpxx.fhr;
-                    newChild.AppendChild(element26);
-                    XmlElement element27 = document.CreateElement("SKR");
-                    element27.InnerText = fpxx.skr;
-                    newChild.AppendChild(element27);
-                    XmlElement element28 = document.CreateElement("ZYSPMC");
-                    element28.InnerText = fpxx.zyspmc;
-                    newChild.AppendChild(element28);
-                    XmlElement element29 = document.CreateElement("ZYSPSM");
-                    element29.InnerText = fpxx.zyspsm;
-                    newChild.AppendChild(element29);
-                    XmlElement element30 = document.CreateElement("XSDJBH");
-                    element30.InnerText = fpxx.xsdjbh;
-                    newChild.AppendChild(element30);
-                    XmlElement element31 = document.CreateElement("DW");
-                    element31.InnerText = fpxx.dw;
-                    newChild.AppendChild(element31);
-                    XmlElement element32 = document.CreateElement("XCRS");
-                    element32.InnerText = fpxx.xcrs;
-                    newChild.AppendChild(element32);
-                    XmlElement element33 = document.CreateElement("BMBBBH");
-                    element33.InnerText = fpxx.bmbbbh;
-                    newChild.AppendChild(element33);
-                    XmlElement element34 = document.CreateElement("BHSJ");
+                    rednum.InnerText = fpxx.redNum;
+                    info.AppendChild(rednum);
+                    XmlElement kpr = document.CreateElement("KPR");
+                    kpr.InnerText = fpxx.kpr;
+                    info.AppendChild(kpr);
+                    XmlElement fhr = document.CreateElement("FHR");
+                    fhr.InnerText = fpxx.fhr;
+                    info.AppendChild(fhr);
+                    XmlElement skr = document.CreateElement("SKR");
+                    skr.InnerText = fpxx.skr;
+                    info.AppendChild(skr);
+                    XmlElement zyspmc = document.CreateElement("ZYSPMC");
+                    zyspmc.InnerText = fpxx.zyspmc;
+                    info.AppendChild(zyspmc);
+                    XmlElement zyspsm = document.CreateElement("ZYSPSM");
+                    zyspsm.InnerText = fpxx.zyspsm;
+                    info.AppendChild(zyspsm);
+                    XmlElement xsdjbh = document.CreateElement("XSDJBH");
+                    xsdjbh.InnerText = fpxx.xsdjbh;
+                    info.AppendChild(xsdjbh);
+                    XmlElement dw = document.CreateElement("DW");
+                    dw.InnerText = fpxx.dw;
+                    info.AppendChild(dw);
+                    XmlElement xcrs = document.CreateElement("XCRS");
+                    xcrs.InnerText = fpxx.xcrs;
+                    info.AppendChild(xcrs);
+                    XmlElement bmbbbh = document.CreateElement("BMBBBH");
+                    bmbbbh.InnerText = fpxx.bmbbbh;
+                    info.AppendChild(bmbbbh);
+                    XmlElement bhsj = document.CreateElement("BHSJ");
                     // The invoice amount je is written under the tag BHSJ here, not JE as in the
                     // other layouts.
-                    element34.InnerText = fpxx.je;
-                    newChild.AppendChild(element34);
-                    XmlElement element35 = document.CreateElement("SE");
-                    element35.InnerText = fpxx.se;
-                    newChild.AppendChild(element35);
-                    XmlElement element36 = document.CreateElement("FPDM");
-                    element36.InnerText = fpxx.fpdm;
-                    newChild.AppendChild(element36);
-                    XmlElement element37 = document.CreateElement("FPHM");
-                    element37.InnerText = fpxx.fphm;
-                    newChild.AppendChild(element37);
-                    XmlElement element38 = document.CreateElement("SLV");
-                    element38.InnerText = fpxx.sLv;
-                    newChild.AppendChild(element38);
-                    XmlElement element39 = document.CreateElement("WSPZHM");
-                    element39.InnerText = fpxx.wspzhm;
-                    newChild.AppendChild(element39);
-                    XmlElement element40 = document.CreateElement("YFPDM");
-                    element40.InnerText = fpxx.blueFpdm;
-                    newChild.AppendChild(element40);
-                    XmlElement element41 = document.CreateElement("YFPHM");
-                    element41.InnerText = fpxx.blueFphm;
-                    newChild.AppendChild(element41);
-                    XmlElement element42 = document.CreateElement("ZFSJ");
+                    bhsj.InnerText = fpxx.je;
+                    info.AppendChild(bhsj);
+                    XmlElement se = document.CreateElement("SE");
+                    se.InnerText = fpxx.se;
+                    info.AppendChild(se);
+                    XmlElement fpdm = document.CreateElement("FPDM");
+                    fpdm.InnerText = fpxx.fpdm;
+                    info.AppendChild(fpdm);
+                    XmlElement fphm = document.CreateElement("FPHM");
+                    fphm.InnerText = fpxx.fphm;
+                    info.AppendChild(fphm);
+                    XmlElement slv = document.CreateElement("SLV");
+                    slv.InnerText = fpxx.sLv;
+                    info.AppendChild(slv);
+                    XmlElement wspzhm = document.CreateElement("WSPZHM");
+                    wspzhm.InnerText = fpxx.wspzhm;
+                    info.AppendChild(wspzhm);
+                    XmlElement yfpdm = document.CreateElement("YFPDM");
+                    yfpdm.InnerText = fpxx.blueFpdm;
+                    info.AppendChild(yfpdm);
+                    XmlElement yfphm = document.CreateElement("YFPHM");
+                    yfphm.InnerText = fpxx.blueFphm;
+                    info.AppendChild(yfphm);
+                    XmlElement zfsj = document.CreateElement("ZFSJ");
                     DateTime time;
                     if (DateTime.TryParse(fpxx.zfsj, out time))
                     {
                         // Unlike the other layouts there is no per-type check here: a parsable
                         // zfsj is always written as 14 digits.
-                        element42.InnerText = time.ToString("yyyyMMddHHmmss");
+                        zfsj.InnerText = time.ToString("yyyyMMddHHmmss");
                     }
-                    newChild.AppendChild(element42);
-                    XmlElement element43 = document.CreateElement("ZFBZ");
-                    element43.InnerText = fpxx.zfbz.ToString();
-                    newChild.AppendChild(element43);
-                    XmlElement element44 = document.CreateElement("MW");
+                    info.AppendChild(zfsj);
+                    XmlElement zfbz = document.CreateElement("ZFBZ");
+                    zfbz.InnerText = fpxx.zfbz.ToString();
+                    info.AppendChild(zfbz);
+                    XmlElement mw = document.CreateElement("MW");
                     // MW is passed through ServiceCommon.DeMw, as in the first layout.
-                    element44.InnerText = core.Service.Common.ServiceCommon.DeMw(fpxx.mw);
-                    newChild.AppendChild(element44);
-                    XmlElement element45 = document.CreateElement("DYBZ");
+                    mw.InnerText = core.Service.Common.ServiceCommon.DeMw(fpxx.mw);
+                    info.AppendChild(mw);
+                    XmlElement dybz = document.CreateElement("DYBZ");
                     // Unlike the other layouts, DYBZ is the ToString of the bool dybz, which gives
                     // "True" or "False" rather than "1" or "0".
-                    element45.InnerText = fpxx.dybz.ToString();
-                    newChild.AppendChild(element45);
-                    XmlElement element46 = document.CreateElement("TSPZ");
-                    element46.InnerText = ((int)fpxx.zyfpLx).ToString();
-                    newChild.AppendChild(element46);
-                    XmlElement element47 = document.CreateElement("FPLXDM");
-                    element47.InnerText = ((int)fpxx.fplx).ToString();
-                    newChild.AppendChild(element47);
-                    XmlElement element48 = document.CreateElement("CPXH");
-                    element48.InnerText = fpxx.cpxh.ToString();
-                    newChild.AppendChild(element48);
+                    dybz.InnerText = fpxx.dybz.ToString();
+                    info.AppendChild(dybz);
+                    XmlElement tspz = document.CreateElement("TSPZ");
+                    tspz.InnerText = ((int)fpxx.zyfpLx).ToString();
+                    info.AppendChild(tspz);
+                    XmlElement fplxdm = document.CreateElement("FPLXDM");
+                    fplxdm.InnerText = ((int)fpxx.fplx).ToString();
+                    info.AppendChild(fplxdm);
+                    XmlElement trailingCpxh = document.CreateElement("CPXH");
+                    trailingCpxh.InnerText = fpxx.cpxh.ToString();
+                    info.AppendChild(trailingCpxh);
                     // Logs the numeric type code just written to FPLXDM.
-                    log.Debug("机动车发票" + element47.InnerText);
-                    XmlElement element49 = document.CreateElement("KPRQ");
+                    log.Debug("机动车发票" + fplxdm.InnerText);
+                    XmlElement kprq = document.CreateElement("KPRQ");
                     DateTime time2;
                     if (DateTime.TryParse(fpxx.kprq, out time2))
                     {
                         if (fpxx.fplx == Aisino.Fwkp.BusinessObject.FPLX.DZFP)
                         {
-                            element49.InnerText = time2.ToString("yyyyMMddHHmmss");
+                            kprq.InnerText = time2.ToString("yyyyMMddHHmmss");
                         }
                         else
                         {
-                            element49.InnerText = time2.ToString("yyyyMMddHHmmss");
+                            kprq.InnerText = time2.ToString("yyyyMMddHHmmss");
                         }
                     }
                     // KPRQ is the last child of Info in this layout.
-                    newChild.AppendChild(element49);
+                    info.AppendChild(kprq);
                     returnStr = new System.Text.StringBuilder(document.InnerXml);
                 }
                 else
