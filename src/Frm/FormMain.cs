@@ -123,10 +123,10 @@ private string SendField_wc(string URL, string postData) {
         // The service expects a form post, so the body is UTF-8 key=value text rather than raw
         // XML.
         webclient.Headers.Set("Content-Type", "application/x-www-form-urlencoded");
-        byte[] postData1 = Encoding.GetEncoding("utf-8").GetBytes(postData);
-        webclient.Headers.Add("ContentLength", postData1.Length.ToString());
+        byte[] postBytes = Encoding.GetEncoding("utf-8").GetBytes(postData);
+        webclient.Headers.Add("ContentLength", postBytes.Length.ToString());
 
-        byte[] bSuccess = webclient.UploadData(URL, "POST", postData1);
+        byte[] bSuccess = webclient.UploadData(URL, "POST", postBytes);
         string strSuccess = Encoding.GetEncoding("utf-8").GetString(bSuccess);
         return strSuccess;
     } catch (Exception) {

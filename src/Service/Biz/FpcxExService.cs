@@ -136,20 +136,20 @@ namespace core.Service.Biz
                     zfbz.InnerText = fpxx.zfbz.ToString();
                     info.AppendChild(zfbz);
                     XmlElement zfsj = document.CreateElement("ZFSJ");
-                    DateTime time;
+                    DateTime zfsjTime;
                     // The date is parsed with the current culture. If TryParse fails or zfsj is
                     // empty, ZFSJ is still appended but stays empty. On success it becomes 14
                     // digits: four-digit year, month, day, 24-hour hour, minute and second, with
                     // no separators.
-                    if (DateTime.TryParse(fpxx.zfsj, out time))
+                    if (DateTime.TryParse(fpxx.zfsj, out zfsjTime))
                     {
                         if (fpxx.fplx == Aisino.Fwkp.BusinessObject.FPLX.DZFP)
                         {
-                            zfsj.InnerText = time.ToString("yyyyMMddHHmmss");
+                            zfsj.InnerText = zfsjTime.ToString("yyyyMMddHHmmss");
                         }
                         else
                         {
-                            zfsj.InnerText = time.ToString("yyyyMMddHHmmss");
+                            zfsj.InnerText = zfsjTime.ToString("yyyyMMddHHmmss");
                         }
                     }
                     info.AppendChild(zfsj);
@@ -192,18 +192,18 @@ namespace core.Service.Biz
                     tspz.InnerText = ((int)fpxx.zyfpLx).ToString();
                     info.AppendChild(tspz);
                     XmlElement kprq = document.CreateElement("KPRQ");
-                    DateTime time2;
+                    DateTime kprqTime;
                     // KPRQ is filled here but only appended after DYBZ, so DYBZ comes before KPRQ
                     // in the output. An unparsable kprq leaves KPRQ empty.
-                    if (DateTime.TryParse(fpxx.kprq, out time2))
+                    if (DateTime.TryParse(fpxx.kprq, out kprqTime))
                     {
                         if (fpxx.fplx == Aisino.Fwkp.BusinessObject.FPLX.DZFP)
                         {
-                            kprq.InnerText = time2.ToString("yyyyMMddHHmmss");
+                            kprq.InnerText = kprqTime.ToString("yyyyMMddHHmmss");
                         }
                         else
                         {
-                            kprq.InnerText = time2.ToString("yyyyMMddHHmmss");
+                            kprq.InnerText = kprqTime.ToString("yyyyMMddHHmmss");
                         }
                     }
                     XmlElement dybz = document.CreateElement("DYBZ");
@@ -471,18 +471,18 @@ namespace core.Service.Biz
                     zfbz.InnerText = fpxx.zfbz.ToString();
                     info.AppendChild(zfbz);
                     XmlElement zfsj = document.CreateElement("ZFSJ");
-                    DateTime time;
+                    DateTime zfsjTime;
                     // The same 14-digit timestamp rule applies; an unparsable zfsj leaves ZFSJ
                     // empty but present.
-                    if (DateTime.TryParse(fpxx.zfsj, out time))
+                    if (DateTime.TryParse(fpxx.zfsj, out zfsjTime))
                     {
                         if (fpxx.fplx == Aisino.Fwkp.BusinessObject.FPLX.DZFP)
                         {
-                            zfsj.InnerText = time.ToString("yyyyMMddHHmmss");
+                            zfsj.InnerText = zfsjTime.ToString("yyyyMMddHHmmss");
                         }
                         else
                         {
-                            zfsj.InnerText = time.ToString("yyyyMMddHHmmss");
+                            zfsj.InnerText = zfsjTime.ToString("yyyyMMddHHmmss");
                         }
                     }
                     info.AppendChild(zfsj);
@@ -522,18 +522,18 @@ namespace core.Service.Biz
                     tspz.InnerText = ((int)fpxx.zyfpLx).ToString();
                     info.AppendChild(tspz);
                     XmlElement kprq = document.CreateElement("KPRQ");
-                    DateTime time2;
+                    DateTime kprqTime;
                     // KPRQ is again appended after DYBZ, which keeps the qdFphxz order the same as
                     // in the first layout.
-                    if (DateTime.TryParse(fpxx.kprq, out time2))
+                    if (DateTime.TryParse(fpxx.kprq, out kprqTime))
                     {
                         if (fpxx.fplx == Aisino.Fwkp.BusinessObject.FPLX.DZFP)
                         {
-                            kprq.InnerText = time2.ToString("yyyyMMddHHmmss");
+                            kprq.InnerText = kprqTime.ToString("yyyyMMddHHmmss");
                         }
                         else
                         {
-                            kprq.InnerText = time2.ToString("yyyyMMddHHmmss");
+                            kprq.InnerText = kprqTime.ToString("yyyyMMddHHmmss");
                         }
                     }
                     XmlElement dybz = document.CreateElement("DYBZ");
@@ -777,17 +777,17 @@ namespace core.Service.Biz
                     zfbz.InnerText = fpxx.zfbz.ToString();
                     info.AppendChild(zfbz);
                     XmlElement zfsj = document.CreateElement("ZFSJ");
-                    DateTime time;
+                    DateTime zfsjTime;
                     // ZFSJ uses the 14-digit format on success and stays empty otherwise.
-                    if (DateTime.TryParse(fpxx.zfsj, out time))
+                    if (DateTime.TryParse(fpxx.zfsj, out zfsjTime))
                     {
                         if (fpxx.fplx == Aisino.Fwkp.BusinessObject.FPLX.DZFP)
                         {
-                            zfsj.InnerText = time.ToString("yyyyMMddHHmmss");
+                            zfsj.InnerText = zfsjTime.ToString("yyyyMMddHHmmss");
                         }
                         else
                         {
-                            zfsj.InnerText = time.ToString("yyyyMMddHHmmss");
+                            zfsj.InnerText = zfsjTime.ToString("yyyyMMddHHmmss");
                         }
                     }
                     info.AppendChild(zfsj);
@@ -801,18 +801,18 @@ namespace core.Service.Biz
                     yfphm.InnerText = fpxx.blueFphm.ToString();
                     info.AppendChild(yfphm);
                     XmlElement kprq = document.CreateElement("KPRQ");
-                    DateTime time2;
+                    DateTime kprqTime;
                     // In this layout KPRQ is appended right after it is filled, so it comes after
                     // YFPHM and before MXS.
-                    if (DateTime.TryParse(fpxx.kprq, out time2))
+                    if (DateTime.TryParse(fpxx.kprq, out kprqTime))
                     {
                         if (fpxx.fplx == Aisino.Fwkp.BusinessObject.FPLX.DZFP)
                         {
-                            kprq.InnerText = time2.ToString("yyyyMMddHHmmss");
+                            kprq.InnerText = kprqTime.ToString("yyyyMMddHHmmss");
                         }
                         else
                         {
-                            kprq.InnerText = time2.ToString("yyyyMMddHHmmss");
+                            kprq.InnerText = kprqTime.ToString("yyyyMMddHHmmss");
                         }
                     }
                     info.AppendChild(kprq);
@@ -991,12 +991,12 @@ namespace core.Service.Biz
                     yfphm.InnerText = fpxx.blueFphm;
                     info.AppendChild(yfphm);
                     XmlElement zfsj = document.CreateElement("ZFSJ");
-                    DateTime time;
-                    if (DateTime.TryParse(fpxx.zfsj, out time))
+                    DateTime zfsjTime;
+                    if (DateTime.TryParse(fpxx.zfsj, out zfsjTime))
                     {
                         // Unlike the other layouts there is no per-type check here: a parsable
                         // zfsj is always written as 14 digits.
-                        zfsj.InnerText = time.ToString("yyyyMMddHHmmss");
+                        zfsj.InnerText = zfsjTime.ToString("yyyyMMddHHmmss");
                     }
                     info.AppendChild(zfsj);
                     XmlElement zfbz = document.CreateElement("ZFBZ");
@@ -1023,16 +1023,16 @@ namespace core.Service.Biz
                     // Logs the numeric type code just written to FPLXDM.
                     log.Debug("机动车发票" + fplxdm.InnerText);
                     XmlElement kprq = document.CreateElement("KPRQ");
-                    DateTime time2;
-                    if (DateTime.TryParse(fpxx.kprq, out time2))
+                    DateTime kprqTime;
+                    if (DateTime.TryParse(fpxx.kprq, out kprqTime))
                     {
                         if (fpxx.fplx == Aisino.Fwkp.BusinessObject.FPLX.DZFP)
                         {
-                            kprq.InnerText = time2.ToString("yyyyMMddHHmmss");
+                            kprq.InnerText = kprqTime.ToString("yyyyMMddHHmmss");
                         }
                         else
                         {
-                            kprq.InnerText = time2.ToString("yyyyMMddHHmmss");
+                            kprq.InnerText = kprqTime.ToString("yyyyMMddHHmmss");
                         }
                     }
                     // KPRQ is the last child of Info in this layout.
