@@ -231,8 +231,8 @@ private void certPwdSetToolStripMenuItem_Click(object sender, EventArgs e) {
     int ret = tc.ModifySKPassword(pwd, System.Text.Encoding.Default.GetBytes(txt));
     if (ret == 0) {
         try {
-            App App_Temp = (App)App.GetInstance();
-            AppConfig.StringPara pam = (AppConfig.StringPara)App_Temp.MainConfig.Item("__AISINO_DEFAULTBILLPASSWORD");
+            App app = (App)App.GetInstance();
+            AppConfig.StringPara pam = (AppConfig.StringPara)app.MainConfig.Item("__AISINO_DEFAULTBILLPASSWORD");
             pam.Value = txt;
             pam.SaveValue();
             MessageBox.Show("修改成功");
